@@ -1,0 +1,7 @@
+namespace BelneTra.Controles.Grid
+{
+    /// <summary>
+    /// Takes a single row index and returns a bool, like EliminarRegistro.
+    /// </summary>
+    public delegate bool ModificarRegistro(int RowIndex);
+}
