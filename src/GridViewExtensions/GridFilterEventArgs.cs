@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace GridViewExtensions
+namespace BelneTra.Controles.Grid.GridViewExtensions
 {
     /// <summary>
     /// Every column-based property reads the column live, so a null column makes them throw on

@@ -10,8 +10,6 @@ using BelneTra.Controles.Etiquetas;
 
 namespace BelneTra.Controles.Etiquetas
 {
-    public delegate void Impresion_Enviada();
-    public delegate void Impresiones_Terminadas();
     /// <summary>
     /// Dialog that prints a list of labels through one label-design template, loading each label's
     /// values into the template in turn and showing a preview and a progress bar.

@@ -5,9 +5,7 @@ using System.Collections;
 using System.Windows.Forms;
 using BelneTra.Controles.Grid;
 using System.ComponentModel;
-using BelneTra.Util;
 
-using BelneTra.PropiedadesDePapel.Design;
 
 
 namespace BelneTra.Controles.Grid

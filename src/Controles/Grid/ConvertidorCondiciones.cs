@@ -14,7 +14,7 @@ namespace BelneTra.Controles.Grid
                 
                 // This is the collapsed text shown in a property grid. Any category other than
                 // Textual is displayed as "Numerica".
-                return "Condicion de Filtrado: " + (Cond.Categoria == CategoriaCondicionFiltrado.Textual ? "Textual" : "Numerica");
+                return "Condicion de Filtrado: " + (Cond.Categoria == TipoCondicion.Texto ? "Textual" : "Numerica");
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }

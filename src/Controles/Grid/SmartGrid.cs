@@ -12,21 +12,6 @@ using System.Diagnostics.CodeAnalysis;
 using BelneTra.Controles.Grid.GridViewExtensions.GridFilterFactories;
 
 namespace BelneTra.Controles.Grid {
-    /// <summary>
-    /// Receives the index of the first selected row.
-    /// </summary>
-    public delegate void FilaSeleccionada(int Fila);
-    /// <summary>
-    /// Receives the indices of all selected rows, possibly none.
-    /// </summary>
-    public delegate void OpcionClickeada(List<int> RowsSelected);
-    /// <summary>
-    /// In the "Antes" events, returning false cancels the action.
-    /// </summary>
-    public delegate bool AgregarRegistro();
-    public delegate bool ModificarRegistro(int Row);
-    public delegate bool EliminarRegistro(List<int> RowsSelected);
-
     public partial class SmartGrid : UserControl {
         public event FilaSeleccionada OnFilaSeleccionada;
         #region Opciones del Menu

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace GridViewExtensions.GridFilters
+namespace BelneTra.Controles.Grid.GridViewExtensions.GridFilters
 {
     /// <summary>
     /// Filter for columns that cannot be filtered: an empty control, never active, and always an
