@@ -123,7 +123,7 @@ namespace BelneTra
         {
 		
 			//Find out assebly name
-            string strLoc = Assembly.GetExecutingAssembly().Location;
+            string strLoc = Assembly.GetEntryAssembly().Location;
             FileSystemInfo fileInfo = new FileInfo(strLoc);
 			// Only the file name is used as the mutex name. Copies with the same exe name in
 			// different folders count as one application; a renamed exe does not.

@@ -334,7 +334,10 @@ namespace BelneTra.BD
         if ((Trans as Transaccion) != null) Cmd.Transaction = Trans.ObtenTransaccion();
         Cmd.CommandText = sql;
         Ejecutando = true;
-        Reader = Cmd.ExecuteReader();
+        // The rows are read into memory first, because ending the Transaccion closes the connection.
+        System.Data.DataTable Tabla = new System.Data.DataTable();
+        using (DbDataReader Lector = Cmd.ExecuteReader()) Tabla.Load(Lector);
+        Reader = Tabla.CreateDataReader();
         if ((Trans as Transaccion) != null) Trans.Commit();
       }
       catch (Exception Error)
@@ -399,7 +402,10 @@ namespace BelneTra.BD
           AddParameter(Cmd, p);
         }
         Ejecutando = true;
-        Reader = Cmd.ExecuteReader();
+        // The rows are read into memory first, because ending the Transaccion closes the connection.
+        System.Data.DataTable Tabla = new System.Data.DataTable();
+        using (DbDataReader Lector = Cmd.ExecuteReader()) Tabla.Load(Lector);
+        Reader = Tabla.CreateDataReader();
         if ((Trans as Transaccion) != null) Trans.Commit();
       }
       catch (Exception Error)

@@ -220,10 +220,10 @@ namespace BelneTra.BD
                 // names, so they become underscores, e.g. "20240101 03_15_00".
                 String ZipFile = AReg.RutaArchivo + AReg.Aplicacion + "_" + AReg.Sesion.Replace(":", "_") + ".zip";
                 // Every Img_*.gif in the log folder is taken, not only those from this session.
-                string[] ImagenesErr = Directory.GetFiles(AReg.RutaArchivo, "Img_*.gif", SearchOption.TopDirectoryOnly);
+                string[] ImagenesErr = Directory.GetFiles(AReg.RutaArchivo.Replace('\\', Path.DirectorySeparatorChar), "Img_*.gif", SearchOption.TopDirectoryOnly);
 
                 // Intenta comprimir si se a escrito algo en el registro de errores
-                string eFile = AReg.Archivo;
+                string eFile = AReg.Archivo.Replace('\\', Path.DirectorySeparatorChar);
 
                 string[] FilesToCompress = new string[ImagenesErr.Length + 1];
 

@@ -274,7 +274,7 @@ namespace BelneTra.BD
             StreamReader objInput;
             String Cadena = "";
             
-            if (File.Exists(string.Format("{0}\\{1}", _path, _fileName)))
+            if (File.Exists(string.Format("{0}{1}{2}", _path, System.IO.Path.DirectorySeparatorChar, _fileName)))
             {
                 objInput = new StreamReader(string.Format("{0}\\{1}", _path,_fileName));
                 String Linea = objInput.ReadLine();
@@ -717,11 +717,9 @@ namespace BelneTra.BD
                 else
                     cmd.CommandType = CommandType.Text;
 
-                if (_parameterCollection != null && _parameterCollection.Count > 0)
-                {
-                    foreach (SqlParameter SqlParameter in _parameterCollection)
-                        cmd.Parameters.Add(SqlParameter);
-                }
+                cmd.Parameters.Clear();
+                CopyParameters(cmd);
+                _parameterCollection = cmd.Parameters;
 
                 // Execute the command
                 rows = cmd.ExecuteNonQuery();
@@ -739,7 +737,7 @@ namespace BelneTra.BD
             }
             catch (SqlException SqlEx)
             {
-                if (autoTransact)
+                if (autoTransact && Transaction != null)
                 {
                     //--- Rollback the transaction
                     RollbackTransaction();
@@ -753,7 +751,7 @@ namespace BelneTra.BD
             }
             catch (Exception ex)
             {
-                if (autoTransact)
+                if (autoTransact && Transaction != null)
                 {
                     //--- Rollback the transaction
                     RollbackTransaction();
@@ -819,11 +817,9 @@ namespace BelneTra.BD
                 else
                     cmd.CommandType = CommandType.Text;
 
-                if (_parameterCollection != null && _parameterCollection.Count > 0)
-                {
-                    foreach (SqlParameter SqlParameter in _parameterCollection)
-                        cmd.Parameters.Add(SqlParameter);
-                }
+                cmd.Parameters.Clear();
+                CopyParameters(cmd);
+                _parameterCollection = cmd.Parameters;
 
                 // Execute the command
                 obj = cmd.ExecuteScalar();
@@ -840,7 +836,7 @@ namespace BelneTra.BD
             }
             catch (SqlException SqlEx)
             {
-                if (autoTransact)
+                if (autoTransact && Transaction != null)
                 {
                     //--- Rollback the transaction
                     RollbackTransaction();
@@ -854,7 +850,7 @@ namespace BelneTra.BD
             }
             catch (Exception ex)
             {
-                if (autoTransact)
+                if (autoTransact && Transaction != null)
                 {
                     //--- Rollback the transaction
                     RollbackTransaction();
@@ -912,11 +908,9 @@ namespace BelneTra.BD
                 else
                     cmd.CommandType = CommandType.Text;
 
-                if (_parameterCollection != null && _parameterCollection.Count > 0)
-                {
-                    foreach (SqlParameter SqlParameter in _parameterCollection)
-                        cmd.Parameters.Add(SqlParameter);
-                }
+                cmd.Parameters.Clear();
+                CopyParameters(cmd);
+                _parameterCollection = cmd.Parameters;
 
                 // Execute the command
                 da.SelectCommand.Connection.Open();
@@ -945,7 +939,7 @@ namespace BelneTra.BD
             }
             catch (SqlException SqlEx)
             {
-                if (autoTransact)
+                if (autoTransact && Transaction != null)
                 {
                     //--- Rollback the transaction
                     RollbackTransaction();
@@ -960,7 +954,7 @@ namespace BelneTra.BD
             }
             catch (Exception ex)
             {
-                if (autoTransact)
+                if (autoTransact && Transaction != null)
                 {
                     //--- Rollback the transaction
                     RollbackTransaction();
@@ -1034,11 +1028,9 @@ namespace BelneTra.BD
                 else
                     cmd.CommandType = CommandType.Text;
 
-                if (_parameterCollection != null && _parameterCollection.Count > 0)
-                {
-                    foreach (SqlParameter SqlParameter in _parameterCollection)
-                        cmd.Parameters.Add(SqlParameter);
-                }
+                cmd.Parameters.Clear();
+                CopyParameters(cmd);
+                _parameterCollection = cmd.Parameters;
 
                 // Execute the command
                 cmd.Connection.Open();
@@ -1170,6 +1162,7 @@ namespace BelneTra.BD
             cmb.Text = "";
 
             //--- Try to execute the query
+            cmb.DataSource = null;
             cmb.Items.Clear();
             DataTable dt;
 
@@ -1205,6 +1198,7 @@ namespace BelneTra.BD
             cmb.Text = "";
 
             //--- Try to execute the query
+            cmb.DataSource = null;
             cmb.Items.Clear();
             DataTable dt;
 
@@ -1234,6 +1228,7 @@ namespace BelneTra.BD
         {
 
             //--- Try to execute the query
+            lbx.DataSource = null;
             lbx.Items.Clear();
             DataTable dt;            
             dt = ExecuteTable(sql, isStoredProcedure, autoTransact); 
@@ -1252,6 +1247,7 @@ namespace BelneTra.BD
         {
 
             //--- Try to execute the query
+            lbx.DataSource = null;
             lbx.Items.Clear();
             DataTable dt;
 

@@ -14,11 +14,11 @@ namespace BelneTra.BD
         private object _argumento;
 
         /// <summary>
-        /// Direccion is not assigned here and stays at default(ParameterDirection), the value 0,
-        /// until set. The argument order differs from the other constructor.
+        /// An input parameter. The argument order differs from the other constructor.
         /// </summary>
         public Parametro(string _nombre, DbType _tipo, object _argumento)
         {
+            direccion = ParameterDirection.Input;
             this._nombre = _nombre;
             this._argumento = _argumento;
             this._tipo = _tipo;

@@ -128,7 +128,9 @@ namespace BelneTra.Controles
             TextBox Temporal;
             ComboBox TemporalCombo;
             ListBox TemporalList;
-            for (int ind = 0; ind < Total; ind++)
+            // Every loop here runs from the last control back and the later ones recount, because
+            // under Mono the ErrorProvider inserts its icon window just after the control it marks.
+            for (int ind = Total - 1; ind >= 0; ind--)
             {
                 // Si el control es un Contenedor llama al metodo recursivo y continua (Busca a los controles)
                 try
@@ -190,7 +192,7 @@ namespace BelneTra.Controles
 
             // ComboBoxes and ListBoxes are handled in separate loops without recursion, so a
             // nested container is entered only once, by the first loop.
-            for (int ind = 0; ind < Total; ind++)
+            for (int ind = Contenedor.Controls.Count - 1; ind >= 0; ind--)
             {
                 // Si es un ComboBox
                 try
@@ -235,7 +237,7 @@ namespace BelneTra.Controles
                 { }
             }
 
-            for (int ind = 0; ind < Total; ind++)
+            for (int ind = Contenedor.Controls.Count - 1; ind >= 0; ind--)
             {
                 // Si es un ListBox
                 try
@@ -321,7 +323,7 @@ namespace BelneTra.Controles
             int Total = Contenedor.Controls.Count;
             TextBox Temporal;
             int Dummy;
-            for (int ind = 0; ind < Total; ind++)
+            for (int ind = Total - 1; ind >= 0; ind--)
             {
                 // Si el control es un Contenedor llama al metodo recursivo y continua (Busca a los controles)
                 try
@@ -426,7 +428,7 @@ namespace BelneTra.Controles
             // culture that uses '.' for decimals, "3.5" reads as 3.5, and "3,5" also passes but
             // reads as 35. Blank text fails, so a checked field is required too.
             float Dummy;
-            for (int ind = 0; ind < Total; ind++)
+            for (int ind = Total - 1; ind >= 0; ind--)
             {
                 // Si el control es un Contenedor llama al metodo recursivo y continua (Busca a los controles)
                 try
@@ -456,7 +458,7 @@ namespace BelneTra.Controles
                     Partes = Valores.Split('|');
 
                     // Si son pocos elementos no valides
-                    if (Partes.Length < 3)
+                    if (Partes.Length < 4)
                         continue;
 
                     string IUD = Partes[3];

@@ -5,6 +5,7 @@ using BelneTra.Comunicacion;
 using BelneTra.Imagenes;
 using BelneTra.Comunicacion.Mail;
 using BelneTra.Comunicacion.FTP;
+using BelneTra.BD;
 
 namespace BelneTra.Depuracion
 {
@@ -19,7 +20,7 @@ namespace BelneTra.Depuracion
         /// This is the log every method writes to. All constructors set it, and the methods use it
         /// without a null check.
         /// </summary>
-        Bitacora AReg;
+        LogFile AReg;
         CapturadorDePantallas CdI;
         bool _detenerEnExcepcion=false;
         bool _fotoEnExcepcion = false;
@@ -72,17 +73,17 @@ namespace BelneTra.Depuracion
             set { _comunicacion = value; }
         }
 
-        public EscuchadorEventos(Bitacora areg)
+        public EscuchadorEventos(LogFile areg)
         {
             AReg = areg;
         }
         public EscuchadorEventos(string Archivo)
         {
-            AReg = new Bitacora(Archivo, "Deafult", "1_0");
+            AReg = new LogFile(Archivo, "Deafult", "1_0");
         }
         public EscuchadorEventos(string Archivo, string application, string version)
         {
-            AReg = new Bitacora(Archivo, application, version);
+            AReg = new LogFile(Archivo, application, version);
         }
         /// <summary>
         /// Comienza a escuchar la información almacenandola para posteriormente enviarla, se puede controlar cuando se deberá detener la 
@@ -133,7 +134,7 @@ namespace BelneTra.Depuracion
 
             // The entry is logged after the dialog, so it is written even when the user chooses
             // Abort. Application.Exit follows.
-            AReg.AgregaRegistro(e.Exception.Message, Seriedad.Error);
+            AReg.AgregaRecord(e.Exception.Message, Severity.Error);
             // Si por defecto se tiene que abortar de forma inmediata lo hace
             if (DetenerEnExcepcion)
                 Application.Exit();
@@ -164,7 +165,7 @@ namespace BelneTra.Depuracion
                 }
             }
 
-            AReg.AgregaRegistro(((Exception)e.ExceptionObject).Message, Seriedad.Error);
+            AReg.AgregaRecord(((Exception)e.ExceptionObject).Message, Severity.Error);
             // Si por defecto se tiene que abortar de forma inmediata lo hace
             if (DetenerEnExcepcion)
                 Application.Exit();
@@ -189,7 +190,8 @@ namespace BelneTra.Depuracion
             }
             catch (Exception e)
             {
-                GuardaMensajeError(e.Message);
+                // Se anota directo: GuardaMensajeError volveria a pedir la foto y se repetiria sin fin
+                AReg.AgregaRecord(e.Message, Severity.Error);
                 TotalFotos--;
             }
         }
@@ -214,13 +216,13 @@ namespace BelneTra.Depuracion
             switch (Gravedad)
             {
                 case Seriedad.Informacion:
-                    AReg.AgregaRegistro(Mensaje, Gravedad);
+                    AReg.AgregaRecord(Mensaje, (Severity)Gravedad);
                     break;
                 case Seriedad.Advertencia:
                     ObtenTrazaDeEjecucion(new StackTrace(true));
                     Trace.WriteLine(String.Format("Error: {0}", Mensaje));
                     Console.WriteLine(String.Format("Warning: {0}", Mensaje));
-                    AReg.AgregaRegistro(Mensaje, Gravedad, Clase, Metodo, Linea);
+                    AReg.AgregaRecord(Mensaje, (Severity)Gravedad, Clase, Metodo, Linea);
                     break;
                 case Seriedad.Error:
                     // Follows the same sequence as the exception handlers: flag for sending,
@@ -244,17 +246,17 @@ namespace BelneTra.Depuracion
                                 this.MostrarExcepciones = Excep.SeguirMostrandoExcepciones;
                         }
                     }
-                    AReg.AgregaRegistro(Mensaje, Gravedad, Clase, Metodo, Linea);
+                    AReg.AgregaRecord(Mensaje, (Severity)Gravedad, Clase, Metodo, Linea);
                     // Si por defecto se tiene que abortar de forma inmediata lo hace
                     if (DetenerEnExcepcion)
                         Application.Exit();
                     break;
                 case Seriedad.Depuracion:
-                    AReg.AgregaRegistro(Mensaje, Gravedad);
+                    AReg.AgregaRecord(Mensaje, (Severity)Gravedad);
                     Trace.WriteLine(String.Format("Debug: {0}", Mensaje));
                     break;                
                 default:
-                    AReg.AgregaRegistro(Mensaje, Gravedad);
+                    AReg.AgregaRecord(Mensaje, (Severity)Gravedad);
                     break;
             }
         }
@@ -353,11 +355,11 @@ namespace BelneTra.Depuracion
                 // Nombre de la informacion zip
                 string NombreArchivo = AReg.RutaArchivo + AReg.Aplicacion + "_" + AReg.Sesion.Replace(":","_") + ".zip";
                 // Lista de archivos a comprimir
-                string[] Imagenes = System.IO.Directory.GetFiles(AReg.RutaArchivo, "Img_*.gif", System.IO.SearchOption.TopDirectoryOnly);
+                string[] Imagenes = System.IO.Directory.GetFiles(AReg.RutaArchivo.Replace('\\', System.IO.Path.DirectorySeparatorChar), "Img_*.gif", System.IO.SearchOption.TopDirectoryOnly);
                 // Takes every Img_*.gif in the log folder, including any left there earlier, and
                 // puts the log file last in the list. The zip name replaces ':' in the session
                 // text because Windows file names cannot contain it.
-                string InfoBitacora = AReg.Archivo;
+                string InfoBitacora = AReg.Archivo.Replace('\\', System.IO.Path.DirectorySeparatorChar);
                 // Union de ambas direcciones
                 string[] Archivos = new string[Imagenes.Length + 1];
                 for (int x = 0; x < Imagenes.Length; x++)

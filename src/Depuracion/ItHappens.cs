@@ -30,9 +30,9 @@ namespace BelneTra.Depuracion
         /// </summary>
         public bool SeguirMostrandoExcepciones
         {
-            // Returns the box's checked state; its label asks not to show more errors this
-            // session.
-            get { return KeepThrowing.Checked; }
+            // The box's label asks not to show more errors this session, so it keeps showing
+            // them while the box is unticked.
+            get { return !KeepThrowing.Checked; }
         }
 
         #region Windows Form Designer generated code

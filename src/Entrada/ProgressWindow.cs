@@ -51,9 +51,8 @@ namespace BelneTra.Entrada
             get { return Cur; }
             set 
             {
-              // The check reads the old Cur, not the new value, so a negative value gets stored
-              // once and only the set after that resets Cur to 0.
-              if (Cur > -1)
+              // A negative value resets Cur to 0 and leaves the bar as it is.
+              if (value > -1)
               {
                 Cur = value;
                 if (Max > 0)
@@ -65,9 +64,8 @@ namespace BelneTra.Entrada
                         if (CurPerc < (int)(Cur * 100.0 / Max))
                         {
                             CurPerc = Cur * 100.0 / Max;                         
-                            // The bar value becomes percent × (Maximum / 100) in integer maths.
-                            // With Maximum 250 that is 2, so 50 % sets the value to 100.
-                            this.Progress.Value = (int)CurPerc * (this.Progress.Maximum / 100);
+                            // The bar value is the same share of Maximum, e.g. 50 % of 250 is 125.
+                            this.Progress.Value = (int)(CurPerc * this.Progress.Maximum / 100);
                             LabProg.Text = String.Format("{0} %",CurPerc.ToString("#0.00"));
                             
                         }
@@ -95,8 +93,7 @@ namespace BelneTra.Entrada
         }
         
         /// <summary>
-        /// Setting this also switches the bar style. The constructors set Max directly and skip
-        /// this, so the bar's Maximum keeps its default.
+        /// Setting this also switches the bar style and sets the bar's Maximum.
         /// </summary>
         public int MaxValue
         {
@@ -209,7 +206,7 @@ namespace BelneTra.Entrada
         {
             InitializeComponent();
             ProgressStyle = ProgressBarStyle.Continuous;
-            Max = max;
+            MaxValue = max;
             CurPerc = Cur = 0;
             PercentControl = false;
         }
@@ -218,7 +215,7 @@ namespace BelneTra.Entrada
         {
             InitializeComponent();
             ProgressStyle = ProgressBarStyle.Continuous;
-            Max = max;
+            MaxValue = max;
             CurPerc = Cur = 0;
             PercentControl = percentcontrol;
         }

@@ -42,4 +42,6 @@ namespace BelneTra.Controles.Grid.GridViewExtensions
             set { _gridFilter = value; }
         }
     }
+
+    public delegate void GridFilterEventHandler(object sender, GridFilterEventArgs e);
 }

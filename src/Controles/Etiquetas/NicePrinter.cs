@@ -467,8 +467,9 @@ namespace BelneTra.Controles.Etiquetas
                 {
                     PosEtiqueta++;
                     // After the last label, the index passes the end of the list and
-                    // CargaDatosEtiqueta returns without changing the template.
-                    CargaDatosEtiqueta(PosEtiqueta, true);
+                    // CargaDatosEtiqueta returns without changing the template. It runs on the form's
+                    // thread, so the preview image is not swapped while the form paints it.
+                    this.Invoke((MethodInvoker)delegate { CargaDatosEtiqueta(PosEtiqueta, true); });
                 }
                 // Progress is reported only when the whole percentage rises. With 12 actions, Pos
                 // 5 reports 41.

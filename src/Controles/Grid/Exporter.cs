@@ -153,6 +153,9 @@ namespace BelneTra.Controles.Grid
             // not exported.
             Tt = Data.RowCount;
             Cur = 0;
+            // Without a colour list every row exports in the plain white background and black text.
+            ColorsToApply = new List<CondicionMarcado>();
+            for (int i = 0; i < Tt; i++) ColorsToApply.Add(new CondicionMarcado());
         }
 
         /// <summary>

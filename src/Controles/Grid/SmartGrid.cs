@@ -500,10 +500,12 @@ namespace BelneTra.Controles.Grid {
         #endregion
 
         /// <summary>
-        /// Position counted among visible columns only, set on each header right-click and reused
-        /// by summary, search and marking.
+        /// Index of the right-clicked column, set on each header right-click and reused by summary,
+        /// search and marking. ClickedPosition is its position among the visible columns only,
+        /// which is how the search and marking windows list them.
         /// </summary>
         int ClickedColumn; //Para guardar en que columna se hizo el click derecho.
+        int ClickedPosition;
         /// <summary>
         /// Row count of the data source as last assigned, before any filter.
         /// </summary>
@@ -542,13 +544,13 @@ namespace BelneTra.Controles.Grid {
                     // column headers.
                     AuxContextMenu = ContextMenuStrip;
                     ContextMenuStrip = null;
-                    // ClickedColumn becomes the count of visible columns up to and including the
+                    // ClickedPosition becomes the count of visible columns up to and including the
                     // clicked one, minus one. With column 0 hidden and columns 1 and 2 visible, a
-                    // click on column 2 gives 1. Every later menu action uses this value as a
-                    // column index.
+                    // click on column 2 gives 1, while ClickedColumn is 2.
                     int ColIndex = -1, i = 0;
                     for (; i<=e.ColumnIndex; i++) if (_grid.Columns[i].Visible == true) ColIndex++;
-                    ClickedColumn = ColIndex;
+                    ClickedPosition = ColIndex;
+                    ClickedColumn = e.ColumnIndex;
                     System.Drawing.Rectangle R = _grid.GetCellDisplayRectangle(ClickedColumn, -1, false);
                     // Re-reads every OpcionAH before showing, so changes made to the option
                     // objects after construction appear in the menu.
@@ -738,8 +740,8 @@ namespace BelneTra.Controles.Grid {
 
             // The search window is created once and reused. Reinicia hands it the current visible
             // column names and the last right-clicked column.
-            if (Searcher == null) Searcher = new Buscador(this, Columnas, ClickedColumn);
-            else Searcher.Reinicia(this, Columnas, ClickedColumn);
+            if (Searcher == null) Searcher = new Buscador(this, Columnas, ClickedPosition);
+            else Searcher.Reinicia(this, Columnas, ClickedPosition);
             Searcher.ShowDialog();
         }
 
@@ -827,9 +829,11 @@ namespace BelneTra.Controles.Grid {
         private void BMark_Click(object sender, EventArgs e) {
             List<string> ColasIndex = new List<string>();
             List<TipoCondicion> ColsTypes = new List<TipoCondicion>();
+            List<int> ColsIndexes = new List<int>();
             foreach(DataGridViewColumn DG in _grid.Columns) {
                 if (DG.Visible == false) continue;
                 ColasIndex.Add(DG.HeaderText);
+                ColsIndexes.Add(DG.Index);
                 // Byte and Boolean columns are offered numeric conditions together with the
                 // integer and floating-point types. Every other type gets text conditions.
                 if (DG.ValueType == Type.GetType("System.Int32") || DG.ValueType == Type.GetType("System.Int16") || DG.ValueType == Type.GetType("System.Int64") ||
@@ -841,8 +845,9 @@ namespace BelneTra.Controles.Grid {
                 }
             }
             // The column positions Marcador works with count visible columns only, the same
-            // numbering ClickedColumn uses.
-            Marcador Mark = new Marcador(_GUIMarcados, ColasIndex, ColsTypes, ClickedColumn);
+            // numbering ClickedPosition uses; the rules it builds keep the column indexes.
+            Marcador Mark = new Marcador(_GUIMarcados, ColasIndex, ColsTypes, ClickedPosition);
+            Mark.IndicesColumnas = ColsIndexes;
             if (Mark.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
                 // The local rules are replaced only when the dialog returns OK. Invalidate forces
                 // a repaint so CellPainting applies the new colours.
@@ -865,6 +870,10 @@ namespace BelneTra.Controles.Grid {
             CondicionMarcado FormatOut = GetFormatFor(e.RowIndex);
 
             if (FormatOut != null) {
+                // Mono hands every row the row template's own style object: a row gets a copy of
+                // its own before it is coloured, or its colours would reach every row.
+                if (object.ReferenceEquals(_grid.Rows[e.RowIndex].DefaultCellStyle, _grid.RowTemplate.DefaultCellStyle))
+                    _grid.Rows[e.RowIndex].DefaultCellStyle = new DataGridViewCellStyle(_grid.RowTemplate.DefaultCellStyle);
                 _grid.Rows[e.RowIndex].DefaultCellStyle.BackColor = FormatOut.Fondo;
                 _grid.Rows[e.RowIndex].DefaultCellStyle.ForeColor = FormatOut.Letra;
             }
@@ -873,11 +882,13 @@ namespace BelneTra.Controles.Grid {
         /// <summary>
         /// Locally created rules (_GUIMarcados) are checked before the global ones (Marcados), and
         /// the first rule that matches wins. Returns null when nothing matches, so painting leaves
-        /// the row style alone.
+        /// the row style alone. A match comes back as a new entry holding the colours the rule
+        /// gives, a preset FormatoRegistro's included, so painting, export and print agree.
         /// </summary>
         private CondicionMarcado GetFormatFor(int RowIndex) {
             int num = 0;
             CondicionMarcado cm;
+            Color Fon, Let;
 
             //Intenta Buscar en los locales
             while (num < _GUIMarcados.Count) {
@@ -892,7 +903,8 @@ namespace BelneTra.Controles.Grid {
                         // same row.
                         if (cm.Actuar(_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value.ToString(),
                         cm.CampoComparador1 == -1 ? cm.ValorComparacion1 : _grid.Rows[RowIndex].Cells[cm.CampoComparador1].Value.ToString(),
-                        cm.CampoComparador2 == -1 ? cm.ValorComparacion2 : _grid.Rows[RowIndex].Cells[cm.CampoComparador2].Value.ToString())) {
+                        cm.CampoComparador2 == -1 ? cm.ValorComparacion2 : _grid.Rows[RowIndex].Cells[cm.CampoComparador2].Value.ToString(), out Fon, out Let)) {
+                            cm = new CondicionMarcado(); cm.Fondo = Fon; cm.Letra = Let;
                             return cm;
                         }
                     }
@@ -908,7 +920,8 @@ namespace BelneTra.Controles.Grid {
                     if (_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value != null) {
                         if (cm.Actuar(_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value.ToString(),
                         cm.CampoComparador1 == -1 ? cm.ValorComparacion1 : _grid.Rows[RowIndex].Cells[cm.CampoComparador1].Value.ToString(),
-                        cm.CampoComparador2 == -1 ? cm.ValorComparacion2 : _grid.Rows[RowIndex].Cells[cm.CampoComparador2].Value.ToString())) {
+                        cm.CampoComparador2 == -1 ? cm.ValorComparacion2 : _grid.Rows[RowIndex].Cells[cm.CampoComparador2].Value.ToString(), out Fon, out Let)) {
+                            cm = new CondicionMarcado(); cm.Fondo = Fon; cm.Letra = Let;
                             return cm;
                         }
                     }
@@ -930,6 +943,7 @@ namespace BelneTra.Controles.Grid {
             else {
                 int num = 0;
                 CondicionMarcado cm;
+                Color Fon, Let;
 
                 //Intenta Buscar en los locales
                 while (num < _GUIMarcados.Count) {
@@ -938,7 +952,8 @@ namespace BelneTra.Controles.Grid {
                         if (_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value != null) {
                             if (cm.Actuar(_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value.ToString(),
                             cm.CampoComparador1 == -1 ? cm.ValorComparacion1 : _grid.Rows[RowIndex].Cells[cm.CampoComparador1].Value.ToString(),
-                            cm.CampoComparador2 == -1 ? cm.ValorComparacion2 : _grid.Rows[RowIndex].Cells[cm.CampoComparador2].Value.ToString())) {
+                            cm.CampoComparador2 == -1 ? cm.ValorComparacion2 : _grid.Rows[RowIndex].Cells[cm.CampoComparador2].Value.ToString(), out Fon, out Let)) {
+                                cm = new CondicionMarcado(); cm.Fondo = Fon; cm.Letra = Let;
                                 return cm;
                             }
                         }
@@ -954,7 +969,8 @@ namespace BelneTra.Controles.Grid {
                         if (_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value != null) {
                             if (cm.Actuar(_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value.ToString(),
                             cm.CampoComparador1 == -1 ? cm.ValorComparacion1 : _grid.Rows[RowIndex].Cells[cm.CampoComparador1].Value.ToString(),
-                            cm.CampoComparador2 == -1 ? cm.ValorComparacion2 : _grid.Rows[RowIndex].Cells[cm.CampoComparador2].Value.ToString())) {
+                            cm.CampoComparador2 == -1 ? cm.ValorComparacion2 : _grid.Rows[RowIndex].Cells[cm.CampoComparador2].Value.ToString(), out Fon, out Let)) {
+                                cm = new CondicionMarcado(); cm.Fondo = Fon; cm.Letra = Let;
                                 return cm;
                             }
                         }
