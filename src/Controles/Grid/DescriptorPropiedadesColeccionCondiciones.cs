@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ComponentModel;
 
 namespace BelneTra.Controles.Grid
@@ -9,7 +10,7 @@ namespace BelneTra.Controles.Grid
     /// </summary>
     public class DescriptorPropiedadesColeccionCondiciones : PropertyDescriptor
     {
-        ColeccionCondiciones coleccion = null;
+        IList coleccion = null;
         Condicion condicion = null;
 
         int indice = -1;
@@ -19,6 +20,14 @@ namespace BelneTra.Controles.Grid
         /// is found by reference, so two equal conditions still get their own line.
         /// </summary>
         public DescriptorPropiedadesColeccionCondiciones(ColeccionCondiciones coll, Condicion cond) :
+            this((IList)coll, cond)
+        {
+        }
+
+        /// <summary>
+        /// For the collections of CondicionMarcado, which are no ColeccionCondiciones.
+        /// </summary>
+        protected DescriptorPropiedadesColeccionCondiciones(IList coll, Condicion cond) :
             base("Condicion", null)
         {
             this.coleccion = coll;
