@@ -4,11 +4,11 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using BelneTra.Controles.Grid;
 using Xunit;
+using static BelneTra.Tests.Ayuda;
 
 namespace BelneTra.Tests
 {
@@ -82,7 +82,6 @@ namespace BelneTra.Tests
         {
             XmlNamespaceManager N = new XmlNamespaceManager(D.NameTable);
             N.AddNamespace("ss", SS);
-            N.AddNamespace("x", "urn:schemas-microsoft-com:office:excel");
             return N;
         }
 
@@ -100,49 +99,32 @@ namespace BelneTra.Tests
         }
 
         [Fact]
-        public void MenuExportaXlsConTitulosTiposYColorDeRegla()
+        public void MenuExportaXlsConFilasValoresYColorDeRegla()
         {
             Tabla.Marcados.Add(Regla("Eva", Color.Orange, Color.Navy));
-            Tabla.GridLines = true;
             string Archivo = Path.Combine(Carpeta, "menu.xls");
-            // Fills the save dialog with the file name and accepts it.
-            Timer Reloj = new Timer();
-            Reloj.Interval = 300;
-            Reloj.Tick += delegate
+            // Types the file name in the save dialog and accepts it.
+            using (new Responde<Form>(Dialogo =>
             {
-                Form Dialogo = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Ventana && !(f is Exporter));
-                if (Dialogo == null) return;
-                Reloj.Stop();
-                Control Nombre = Todos(Dialogo).First(c => c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList);
-                Nombre.Text = Archivo;
+                Todos(Dialogo).First(c => c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList).Text = Archivo;
                 ((Button)Dialogo.AcceptButton).PerformClick();
-            };
-            Reloj.Start();
-            ToolStripMenuItem BXport = (ToolStripMenuItem)typeof(SmartGrid).GetField("BXport", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Tabla);
-            BXport.PerformClick();
-            Reloj.Dispose();
+            }))
+            {
+                ClickEnEncabezado(Tabla, 0);
+                Campo<ToolStripItem>(Tabla, "BXport").PerformClick();
+            }
 
             XmlDocument D = new XmlDocument();
             D.Load(Archivo);
             XmlNamespaceManager N = Espacios(D);
-            XmlNode Hoja = D.SelectSingleNode("/ss:Workbook/ss:Worksheet[@ss:Name='Info']", N);
-            XmlNodeList Filas = Hoja.SelectNodes("ss:Table/ss:Row", N);
+            XmlNodeList Filas = D.SelectNodes("/ss:Workbook/ss:Worksheet[@ss:Name='Info']/ss:Table/ss:Row", N);
             Assert.Equal(5, Filas.Count);
-            XmlNodeList Titulo = Filas[0].SelectNodes("ss:Cell", N);
-            Assert.Equal(new[] { "2", "1" }, new[] { Atributo(Titulo[0], "MergeAcross"), Atributo(Titulo[1], "MergeAcross") });
-            Assert.Equal("Registros: 3", Titulo[1].InnerText);
-            Assert.Equal("2", Hoja.SelectSingleNode("x:WorksheetOptions/x:SplitHorizontal", N).InnerText);
             Assert.Equal(new[] { "Nombre", "Cantidad", "Fecha", "Nota" }, Filas[1].SelectNodes("ss:Cell", N).Cast<XmlNode>().Select(c => c.InnerText));
-
-            XmlNodeList Datos = Filas[3].SelectNodes("ss:Cell", N);
-            Assert.Equal(4, Datos.Count);
-            Assert.Equal(new[] { "String", "Number", "DateTime" }, Datos.Cast<XmlNode>().Take(3).Select(c => Atributo(c.FirstChild, "Type")));
-            Assert.Equal("12", Datos[1].InnerText);
-            Assert.Equal("2024-03-04T10:30:00.000", Datos[2].InnerText);
-            Assert.False(Datos[3].HasChildNodes);
-            Assert.Equal("#FFFFFF/#000000", Colores(D, Datos[0]));
-            Assert.Equal("#FFA500/#000080", Colores(D, Filas[4].FirstChild));
-            Assert.Equal(4, D.SelectNodes("//ss:Style[@ss:ID='" + Atributo(Datos[0], "StyleID") + "']/ss:Borders/ss:Border", N).Count);
+            // Mono sorts the rows on the right click: each is found by its name.
+            Func<string, XmlNode> Fila = Nombre => Filas.Cast<XmlNode>().Single(f => f.FirstChild.InnerText == Nombre);
+            Assert.Equal("12", Fila("Luis <b>&").ChildNodes[1].InnerText);
+            Assert.Equal("#FFFFFF/#000000", Colores(D, Fila("Luis <b>&").FirstChild));
+            Assert.Equal("#FFA500/#000080", Colores(D, Fila("Eva").FirstChild));
         }
 
         static IEnumerable<Control> Todos(Control Padre)

@@ -9,6 +9,7 @@ using BelneTra.Controles.Grid;
 using BelneTra.Controles.Grid.GridViewExtensions;
 using BelneTra.Controles.Grid.GridViewExtensions.GridFilters;
 using Xunit;
+using static BelneTra.Tests.Ayuda;
 
 namespace BelneTra.Tests
 {
@@ -66,6 +67,21 @@ namespace BelneTra.Tests
         }
         string Nombres() { return Nombres(Sg); }
 
+        /// <summary>Red pixels of the top-left cell, as the grid paints it.</summary>
+        static int Rojos(DataGridView g)
+        {
+            Rectangle r = g.GetCellDisplayRectangle(-1, -1, false);
+            int n = 0;
+            using (Bitmap b = new Bitmap(g.Width, g.Height))
+            {
+                g.DrawToBitmap(b, new Rectangle(0, 0, g.Width, g.Height));
+                for (int x = r.Left; x < r.Right; x++)
+                    for (int y = r.Top; y < r.Bottom; y++)
+                        if (b.GetPixel(x, y).ToArgb() == Color.Red.ToArgb()) n++;
+            }
+            return n;
+        }
+
         [Fact]
         public void EscribirEnUnaCajaFiltraYMarcaElContador()
         {
@@ -81,6 +97,7 @@ namespace BelneTra.Tests
             Assert.Equal("2", esquina.Value);
             Assert.Equal(Color.Red, esquina.Style.ForeColor);
             Assert.True(esquina.Style.Font.Bold);
+            Assert.True(Rojos(Sg.Grid) > 0, "the counter is drawn in red");
 
             Caja(1).Text = "";
             Assert.Equal(6, Sg.Grid.RowCount);
@@ -91,17 +108,18 @@ namespace BelneTra.Tests
         [Fact]
         public void FiltrosOcultaYMuestraLaFranjaYLaRejillaTomaSuEspacio()
         {
-            MethodInfo filtros = typeof(SmartGrid).GetMethod("BFilter_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+            // The menu's Filtros option, as the user clicks it.
+            Action filtros = () => { ClickEnEncabezado(Sg, 1); Campo<ToolStripItem>(Sg, "BFilter").PerformClick(); };
             Control franja = Caja(0).Parent;
             Assert.Equal(new Rectangle(0, 25, 500, 350), Sg.Grid.Bounds);
             Assert.Equal(new Rectangle(0, 0, 500, 24), franja.Bounds);
             Assert.True(franja.Visible);
 
-            filtros.Invoke(Sg, new object[] { null, EventArgs.Empty });
+            filtros();
             Assert.Equal(FilterPosition.Off, Sg.FilterBoxPosition);
             Assert.Equal(new Rectangle(0, 0, 500, 376), Sg.Grid.Bounds);
             Assert.False(franja.Visible);
-            filtros.Invoke(Sg, new object[] { null, EventArgs.Empty });
+            filtros();
             Assert.Equal(new Rectangle(0, 25, 500, 350), Sg.Grid.Bounds);
             Assert.True(franja.Visible);
 
@@ -109,8 +127,8 @@ namespace BelneTra.Tests
             Sg.FilterBoxPosition = FilterPosition.Bottom;
             Assert.Equal(new Rectangle(0, 0, 500, 351), Sg.Grid.Bounds);
             Assert.Equal(new Rectangle(0, 352, 500, 24), franja.Bounds);
-            filtros.Invoke(Sg, new object[] { null, EventArgs.Empty });
-            filtros.Invoke(Sg, new object[] { null, EventArgs.Empty });
+            filtros();
+            filtros();
             Assert.Equal(FilterPosition.Bottom, Sg.FilterBoxPosition);
             Assert.Equal(new Rectangle(0, 352, 500, 24), franja.Bounds);
         }
@@ -224,14 +242,8 @@ namespace BelneTra.Tests
                 Sg.ConsoleErrorMode = FilterErrorModes.General;
                 Sg.MessageErrorMode = FilterErrorModes.General;
                 string aviso = null;
-                Timer tm = new Timer();
-                tm.Interval = 50;
-                tm.Tick += delegate {
-                    foreach (Form f in Application.OpenForms) if (f != Ventana && f.Visible) { aviso = f.Text; tm.Stop(); f.Close(); return; }
-                };
-                tm.Start();
-                Sg.RefreshFilters();
-                tm.Dispose();
+                using (new Responde<Form>(f => aviso = f.Text))
+                    Sg.RefreshFilters();
                 Assert.Equal("Filter", aviso);
                 Assert.NotEqual("", salida.ToString().Trim());
                 Assert.DoesNotContain("Id >", salida.ToString());

@@ -8,6 +8,7 @@ using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using BelneTra.Controles.Grid;
 using Xunit;
+using static BelneTra.Tests.Ayuda;
 
 namespace BelneTra.Tests
 {
@@ -17,10 +18,8 @@ namespace BelneTra.Tests
     /// </summary>
     public class MenuGridTests : IDisposable
     {
-        const BindingFlags Priv = BindingFlags.NonPublic | BindingFlags.Instance;
         readonly Form Ventana = new Form();
         readonly SmartGrid Sg = new SmartGrid();
-        Exception Error;
 
         public MenuGridTests()
         {
@@ -40,40 +39,19 @@ namespace BelneTra.Tests
             Ventana.Show();
             Sg.DataSource = t;
             Sg.Grid.Columns["Id"].Visible = false;
+            // Mono sorts a column on a right click of its header too: the rows keep their order here.
+            foreach (DataGridViewColumn c in Sg.Grid.Columns) c.SortMode = DataGridViewColumnSortMode.NotSortable;
             Application.DoEvents();
         }
 
         public void Dispose() { Ventana.Dispose(); }
 
-        static T Campo<T>(object o, string nombre) { return (T)o.GetType().GetField(nombre, Priv).GetValue(o); }
-
-        void Llama(string metodo) { typeof(SmartGrid).GetMethod(metodo, Priv).Invoke(Sg, new object[] { null, EventArgs.Empty }); }
-
-        /// <summary>Right-click on a column header, as the grid's CellMouseClick gives it.</summary>
-        ContextMenuStrip ClickDerecho(int columna)
+        /// <summary>A right click on the column's header, then a click on the menu's option.</summary>
+        void Opcion(int columna, string opcion)
         {
-            MouseEventArgs m = new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0);
-            typeof(SmartGrid).GetMethod("GridClick", Priv).Invoke(Sg, new object[] { Sg.Grid, new DataGridViewCellMouseEventArgs(columna, -1, 5, 5, m) });
-            return Campo<ContextMenuStrip>(Sg, "MenuContextual");
+            ClickEnEncabezado(Sg, columna);
+            Campo<ToolStripItem>(Sg, opcion).PerformClick();
         }
-
-        /// <summary>Drives the modal form T from a timer; OK is left to the actions.</summary>
-        void Maneja<T>(Action<T> acciones) where T : Form
-        {
-            Timer tm = new Timer();
-            tm.Interval = 50;
-            tm.Tick += delegate {
-                T f = null;
-                foreach (Form o in Application.OpenForms) if (o is T && o.Visible) f = (T)o;
-                if (f == null) return;
-                tm.Stop();
-                try { acciones(f); } catch (Exception ex) { Error = ex; }
-                if (Error != null || f.DialogResult == DialogResult.None) f.Close();
-            };
-            tm.Start();
-        }
-
-        void SinError() { if (Error != null) ExceptionDispatchInfo.Capture(Error).Throw(); }
 
         int Seleccionada { get { return Sg.Grid.SelectedRows.Count == 1 ? Sg.Grid.SelectedRows[0].Index : -1; } }
 
@@ -81,8 +59,7 @@ namespace BelneTra.Tests
         public void Buscar_PrimeroYSiguienteEnLaColumnaClickeada()
         {
             List<string> vistos = new List<string>();
-            ClickDerecho(1).Close();
-            Maneja<Buscador>(b => {
+            using (new Responde<Buscador>(b => {
                 vistos.Add(Campo<ComboBox>(b, "CBColumna").Text);
                 Campo<TextBox>(b, "TBuscar").Text = "AN";
                 Campo<Button>(b, "BPrimero").PerformClick();
@@ -101,14 +78,12 @@ namespace BelneTra.Tests
                 Campo<TextBox>(b, "TBuscar").Text = "jua";
                 Campo<Button>(b, "BPrimero").PerformClick();
                 vistos.Add(Seleccionada + " " + Campo<Label>(b, "LEstado").Text);
-            });
-            Llama("BSearch_Click");
-            SinError();
+            }))
+                Opcion(1, "BSearch");
             Assert.Equal(new[] { "Nombre", "0", "1", "2", "2 No hay mas registros que coincidan", "1", "-1 No se encontro ningun registro" }, vistos);
             // The window is reused and gets the newly clicked column.
-            ClickDerecho(2).Close();
-            Maneja<Buscador>(b => { vistos.Add(Campo<ComboBox>(b, "CBColumna").Text); Campo<Button>(b, "BCerrar").PerformClick(); });
-            Llama("BSearch_Click");
+            using (new Responde<Buscador>(b => { vistos.Add(Campo<ComboBox>(b, "CBColumna").Text); Campo<Button>(b, "BCerrar").PerformClick(); }))
+                Opcion(2, "BSearch");
             Assert.Equal("Importe", vistos[vistos.Count - 1]);
         }
 
@@ -116,22 +91,21 @@ namespace BelneTra.Tests
         public void Columnas_ElSelectorOcultaYMuestra()
         {
             bool[] marcadas = null;
-            Maneja<ColumnSelector>(c => {
+            using (new Responde<ColumnSelector>(c => {
                 CheckedListBox l = Campo<CheckedListBox>(c, "LColumnas");
                 marcadas = new[] { l.GetItemChecked(0), l.GetItemChecked(1), l.GetItemChecked(2) };
                 l.SetItemChecked(0, true);
                 l.SetItemChecked(2, false);
                 Campo<Button>(c, "BAceptar").PerformClick();
-            });
-            Llama("BColumns_Click");
-            SinError();
+            }))
+                Opcion(1, "BColumns");
             Assert.Equal(new[] { false, true, true }, marcadas);
             Assert.True(Sg.Grid.Columns["Id"].Visible);
             Assert.True(Sg.Grid.Columns["Nombre"].Visible);
             Assert.False(Sg.Grid.Columns["Importe"].Visible);
             // Cancel changes nothing.
-            Maneja<ColumnSelector>(c => Campo<CheckedListBox>(c, "LColumnas").SetItemChecked(2, true));
-            Llama("BColumns_Click");
+            using (new Responde<ColumnSelector>(c => Campo<CheckedListBox>(c, "LColumnas").SetItemChecked(2, true)))
+                Opcion(1, "BColumns");
             Assert.False(Sg.Grid.Columns["Importe"].Visible);
         }
 
@@ -140,8 +114,7 @@ namespace BelneTra.Tests
         {
             string propuesta = null;
             int reglas = 0;
-            ClickDerecho(2).Close();
-            Maneja<Marcador>(m => {
+            using (new Responde<Marcador>(m => {
                 ComboBox col = Campo<ComboBox>(m, "CBColumna"), comp = Campo<ComboBox>(m, "CBComparador");
                 ComboBox fmt = Campo<ComboBox>(m, "CBFormato");
                 TextBox v1 = Campo<TextBox>(m, "TValor1");
@@ -166,9 +139,8 @@ namespace BelneTra.Tests
                 Campo<Button>(m, "BEliminar").PerformClick();
                 reglas = lista.Items.Count;
                 Campo<Button>(m, "BAceptar").PerformClick();
-            });
-            Llama("BMark_Click");
-            SinError();
+            }))
+                Opcion(2, "BMark");
             Assert.Equal("Importe 7", propuesta);
             Assert.Equal(2, reglas);
             Sg.Grid.Refresh();
@@ -180,7 +152,7 @@ namespace BelneTra.Tests
             Assert.Equal(Color.Yellow, filas[3].DefaultCellStyle.BackColor);
             Assert.Equal(Color.Blue, filas[3].DefaultCellStyle.ForeColor);
             // Export and print take one entry per row from GetFormatFor(row, false).
-            MethodInfo formato = typeof(SmartGrid).GetMethod("GetFormatFor", Priv, null, new[] { typeof(int), typeof(bool) }, null);
+            MethodInfo formato = typeof(SmartGrid).GetMethod("GetFormatFor", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(int), typeof(bool) }, null);
             CondicionMarcado f0 = (CondicionMarcado)formato.Invoke(Sg, new object[] { 0, false });
             CondicionMarcado f2 = (CondicionMarcado)formato.Invoke(Sg, new object[] { 2, false });
             Assert.Equal(new[] { Color.White, Color.Black, Color.Red, Color.White }, new[] { f0.Fondo, f0.Letra, f2.Fondo, f2.Letra });
@@ -191,6 +163,12 @@ namespace BelneTra.Tests
             Sg.Marcados.Add(g);
             Assert.Equal(Color.Green, ((CondicionMarcado)formato.Invoke(Sg, new object[] { 0, false })).Fondo);
             Assert.Equal(Color.Red, ((CondicionMarcado)formato.Invoke(Sg, new object[] { 1, false })).Fondo);
+            // A row that no rule matches any more has the grid's own colours again.
+            filas[1].Cells["Importe"].Value = 1.0;
+            Sg.Grid.Refresh();
+            Application.DoEvents();
+            DataGridViewCellStyle propio = Sg.Grid.RowTemplate.DefaultCellStyle;
+            Assert.Equal(new[] { propio.BackColor, propio.ForeColor }, new[] { filas[1].DefaultCellStyle.BackColor, filas[1].DefaultCellStyle.ForeColor });
         }
 
         [Fact]
@@ -199,7 +177,7 @@ namespace BelneTra.Tests
             ToolStripComboBox op = Campo<ToolStripComboBox>(Sg, "OpcSum");
             DataGridViewColumn imp = Sg.Grid.Columns["Importe"], nom = Sg.Grid.Columns["Nombre"];
             List<string> textos = new List<string>();
-            ClickDerecho(2).Close();
+            ClickEnEncabezado(Sg, 2).Close();
             for (int i = 0; i <= 4; i++)
             {
                 op.SelectedIndex = i;
@@ -207,12 +185,14 @@ namespace BelneTra.Tests
                 textos.Add(imp.HeaderText);
             }
             string F(double v) { return v.ToString("F"); }
-            // The average divides by every row, the empty one included.
-            Assert.Equal(new[] { "Importe", "Importe\nSuma:" + F(60), "Importe\nProm:" + F(15), "Importe\nMin:" + F(10), "Importe\nMax:" + F(30) }, textos);
+            // The average is over the numbers only, the empty cell left out.
+            Assert.Equal(new[] { "Importe", "Importe\nSuma:" + F(60), "Importe\nProm:" + F(20), "Importe\nMin:" + F(10), "Importe\nMax:" + F(30) }, textos);
+            // The row holds both lines and the 2 pixels Mono's painting takes off.
+            Assert.True(Sg.Grid.ColumnHeadersHeight >= TextRenderer.MeasureText(imp.HeaderText, Sg.Grid.ColumnHeadersDefaultCellStyle.Font).Height + 2);
             Assert.Equal("Nombre", nom.HeaderText);
-            ClickDerecho(1).Close();
+            ClickEnEncabezado(Sg, 1).Close();
             op.SelectedIndex = 3;
-            Llama("BSummarize_Click");
+            Campo<ToolStripMenuItem>(Sg, "RefreshSum").PerformClick();
             Assert.Equal("Nombre\nMin:?", nom.HeaderText);
             Assert.Equal("Importe\nMax:" + F(30), imp.HeaderText);
         }
@@ -281,7 +261,11 @@ namespace BelneTra.Tests
             Sg.BotonExtra2 = new OpcionAH("Enviar", "Enviar filas", null, true);
             Sg.BotonAgregar.Visible = true;
             Sg.BotonEliminar.Visible = true;
-            ContextMenuStrip menu = ClickDerecho(2);
+            ContextMenuStrip propio = new ContextMenuStrip();
+            Sg.ContextMenuStrip = propio;
+            ContextMenuStrip menu = ClickEnEncabezado(Sg, 2);
+            Assert.True(menu.Visible);
+            Assert.Null(Sg.ContextMenuStrip);
             Func<string, bool> ver = n => Campo<ToolStripItem>(Sg, n).Available;
             Assert.Equal(new[] { true, false, true, true, true, false, true, true, false, true },
                 new[] { ver("BXport"), ver("BSearch"), ver("BSummarize"), ver("Sep1"), ver("BXtra2"), ver("BXtra1"), ver("Sep2"), ver("BAdd"), ver("BMod"), ver("BDel") });
@@ -290,6 +274,10 @@ namespace BelneTra.Tests
             Rectangle r = Sg.Grid.GetCellDisplayRectangle(2, -1, false);
             Assert.Equal(Sg.Grid.PointToScreen(new Point(r.Right - 4, 0)).X, menu.Left);
             menu.Close();
+            // A right click elsewhere gives the control's own menu back.
+            Rectangle celda = Sg.Grid.GetCellDisplayRectangle(1, 0, false);
+            Click(Sg.Grid, celda.X + 2, celda.Y + 2, MouseButtons.Right);
+            Assert.Same(propio, Sg.ContextMenuStrip);
 
             List<string> log = new List<string>();
             bool deja = false;
@@ -306,9 +294,9 @@ namespace BelneTra.Tests
             foreach (bool d in new[] { false, true })
             {
                 deja = d;
-                foreach (string b in new[] { "BotonAgregar_Click", "BotonModificar_Click", "BotonEliminar_Click" }) Llama(b);
+                foreach (string b in new[] { "BAdd", "BMod", "BDel" }) Campo<ToolStripItem>(Sg, b).PerformClick();
             }
-            Llama("BXtra2_Click");
+            Campo<ToolStripItem>(Sg, "BXtra2").PerformClick();
             string mod = "M" + Sg.Grid.SelectedRows[0].Index;
             Assert.Equal(new[] { "AA", mod.Replace("M", "MA"), "EA2", "AA", "AD", mod.Replace("M", "MA"), mod.Replace("M", "MD"), "EA2", "ED1,3", "X2" }, log);
         }

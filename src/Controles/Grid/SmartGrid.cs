@@ -563,6 +563,13 @@ namespace BelneTra.Controles.Grid {
                 }
             }
         }
+        /// <summary>
+        /// .NET raises CellMouseClick for a column header too, Mono raises only ColumnHeaderMouseClick:
+        /// the header menu comes from ColumnHeaderMouseClick alone, so it opens once on each runtime.
+        /// </summary>
+        private void CeldaClick(object sender, DataGridViewCellMouseEventArgs e) {
+            if (e.RowIndex != -1 || e.ColumnIndex == -1) GridClick(sender, e);
+        }
         #endregion
 
         /// <summary>
@@ -596,7 +603,7 @@ namespace BelneTra.Controles.Grid {
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void BSummarize_Click(object sender, EventArgs e) {
-            int Rc, i;
+            int Rc, i, Num;
             double Sum, val;
             // This cast depends on the order in CreateMenu: BSummarize must stay the fourth item
             // added to MenuContextual, and OpcSum the first entry of its drop-down. Adding or
@@ -623,16 +630,16 @@ namespace BelneTra.Controles.Grid {
                     _grid.Columns[ClickedColumn].HeaderText = _grid.Columns[ClickedColumn].Name;
                     Rc = _grid.Rows.Count;
                     Sum = 0;
+                    Num = 0;
                     for (i = 0; i < Rc; i++) {
                         DataGridViewCell CV = _grid[ClickedColumn, i];
                         if (CV.Value != null && CV.Value is DBNull == false)
-                            if (IsNumeric(CV.Value, out val)) Sum += val;
+                            if (IsNumeric(CV.Value, out val)) { Sum += val; Num++; }
                     }
-                    // The divisor is the total row count, not the number of numeric cells. Blank
-                    // and non-numeric rows lower the average: 10, 20 and an empty cell over 3 rows
-                    // give 30 / 3 = 10.00. With no rows the division is 0/0, and the header shows
-                    // the culture's NaN text.
-                    Sum /= Rc;
+                    // The divisor is the number of numeric cells, as Min and Max skip blank and
+                    // non-numeric cells too: 10, 20 and an empty cell give 30 / 2 = 15.00. With no
+                    // numeric cell the division is 0/0, and the header shows the culture's NaN text.
+                    Sum /= Num;
                     _grid.Columns[ClickedColumn].HeaderText = string.Format("{0}\nProm:{1}", _grid.Columns[ClickedColumn].Name, Sum.ToString("F"));
                     break;
                 case 3://Minimo
@@ -672,6 +679,10 @@ namespace BelneTra.Controles.Grid {
                     _grid.Columns[ClickedColumn].HeaderText = _grid.Columns[ClickedColumn].Name;
                     break;
             }
+            // Mono neither grows the header row by itself when the header gains its second line, nor
+            // counts the 2 pixels its painting takes off the text's room: the row is made tall enough.
+            _grid.AutoResizeColumnHeadersHeight();
+            _grid.ColumnHeadersHeight += 2;
         }
 
         #region Funciones de Ayuda
@@ -864,6 +875,15 @@ namespace BelneTra.Controles.Grid {
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void _grid_CellPainting(object sender, DataGridViewCellPaintingEventArgs e) {
+            // Mono paints the top-left cell with the column-header style, not its own: the row
+            // counter is drawn here in the font and colour SetRowCount gives it.
+            if (e.RowIndex == -1 && e.ColumnIndex == -1 && _grid.TopLeftHeaderCell.Style.Font != null) {
+                e.PaintBackground(e.ClipBounds, false);
+                TextRenderer.DrawText(e.Graphics, _grid.TopLeftHeaderCell.Value as string, _grid.TopLeftHeaderCell.Style.Font, e.CellBounds,
+                    _grid.TopLeftHeaderCell.Style.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.HorizontalCenter);
+                e.Handled = true;
+                return;
+            }
             // This runs for every painted cell, including header cells whose RowIndex is -1. For
             // those, the Rows lookup inside GetFormatFor throws, the exception is caught there,
             // and null comes back, so no style is changed.
@@ -876,14 +896,19 @@ namespace BelneTra.Controles.Grid {
                     _grid.Rows[e.RowIndex].DefaultCellStyle = new DataGridViewCellStyle(_grid.RowTemplate.DefaultCellStyle);
                 _grid.Rows[e.RowIndex].DefaultCellStyle.BackColor = FormatOut.Fondo;
                 _grid.Rows[e.RowIndex].DefaultCellStyle.ForeColor = FormatOut.Letra;
+            } else if (e.RowIndex >= 0) {
+                // A row that no rule matches (any more) has the grid's own colours again.
+                _grid.Rows[e.RowIndex].DefaultCellStyle.BackColor = _grid.RowTemplate.DefaultCellStyle.BackColor;
+                _grid.Rows[e.RowIndex].DefaultCellStyle.ForeColor = _grid.RowTemplate.DefaultCellStyle.ForeColor;
             }
         }
 
         /// <summary>
         /// Locally created rules (_GUIMarcados) are checked before the global ones (Marcados), and
-        /// the first rule that matches wins. Returns null when nothing matches, so painting leaves
-        /// the row style alone. A match comes back as a new entry holding the colours the rule
-        /// gives, a preset FormatoRegistro's included, so painting, export and print agree.
+        /// the first rule that matches wins. Returns null when nothing matches, so painting gives
+        /// the row the grid's own colours again. A match comes back as a new entry holding the
+        /// colours the rule gives, a preset FormatoRegistro's included, so painting, export and
+        /// print agree.
         /// </summary>
         private CondicionMarcado GetFormatFor(int RowIndex) {
             int num = 0;
@@ -1036,7 +1061,8 @@ namespace BelneTra.Controles.Grid {
             RepositionGrid();
             CreateMenu();
             _grid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            _grid.CellMouseClick += new DataGridViewCellMouseEventHandler(this.GridClick);
+            _grid.CellMouseClick += new DataGridViewCellMouseEventHandler(this.CeldaClick);
+            _grid.ColumnHeaderMouseClick += new DataGridViewCellMouseEventHandler(this.GridClick);
             Lpos = GridViewExtensions.FilterPosition.Off;
         }
         /// <summary>
