@@ -155,6 +155,10 @@ namespace BelneTra
             string InSentSQL;
 
             arr = S.Split('\n');
+            // The last line that is emitted, the empty ones at the end left out.
+            int Ultima = arr.Length - 1;
+            while (Ultima > 0 && arr[Ultima].Trim('\r').Length == 0)
+                Ultima--;
             Resultado.AppendLine("string Sent_SQL;");
             Resultado.Append("Sent_SQL = ");
             for (int i = 0; i < arr.Length; i++)
@@ -164,9 +168,9 @@ namespace BelneTra
                 arr[i] = arr[i].Trim('\r');
                 if (arr[i].Length > 0)
                 {
-                    // Only the last line closes the expression with ';'; the others chain with
-                    // '+'.
-                    if(i==arr.Length-1)
+                    // Only the last line emitted closes the expression with ';'; the others chain
+                    // with '+'.
+                    if(i==Ultima)
                         Resultado.AppendLine("\"" + arr[i] + " \\n\";");
                     else
                         Resultado.AppendLine("\"" + arr[i] + " \\n\" + ");
@@ -276,9 +280,7 @@ namespace BelneTra
         /// <returns>String en formato ANSI</returns>
         public static string FechaToANSI(DateTime Fecha)
         {
-            // "hh" is the 12-hour hour with no AM/PM marker, so 01:05 and 13:05 give the same
-            // text.
-            return Fecha.ToString("yyyyMMdd hh:mm:ss");
+            return Fecha.ToString("yyyyMMdd HH:mm:ss");
         }
         #endregion
 

@@ -216,11 +216,12 @@ namespace BelneTra.BD
 
             if (PendingSend)
             {
-                // Sesion holds colons ("yyyyMMdd hh:mm:ss"), which are not allowed in Windows file
+                // Sesion holds colons ("yyyyMMdd HH:mm:ss"), which are not allowed in Windows file
                 // names, so they become underscores, e.g. "20240101 03_15_00".
                 String ZipFile = AReg.RutaArchivo + AReg.Aplicacion + "_" + AReg.Sesion.Replace(":", "_") + ".zip";
                 // Every Img_*.gif in the log folder is taken, not only those from this session.
-                string[] ImagenesErr = Directory.GetFiles(AReg.RutaArchivo.Replace('\\', Path.DirectorySeparatorChar), "Img_*.gif", SearchOption.TopDirectoryOnly);
+                // "." names the folder of a log with no folder of its own, the current one.
+                string[] ImagenesErr = Directory.GetFiles((AReg.RutaArchivo + ".").Replace('\\', Path.DirectorySeparatorChar), "Img_*.gif", SearchOption.TopDirectoryOnly);
 
                 // Intenta comprimir si se a escrito algo en el registro de errores
                 string eFile = AReg.Archivo.Replace('\\', Path.DirectorySeparatorChar);

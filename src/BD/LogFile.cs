@@ -163,12 +163,12 @@ namespace BelneTra.BD
         {
             get
             {
-                // With a backslash at index 0 or none, the folder becomes "\\" (root of the
-                // current drive) instead of an empty string.
-                if ( Archivo.LastIndexOf("\\") > 0 )
+                // With a backslash at index 0 the folder is "\\" (root of the current drive); with
+                // none it is an empty string, the current folder.
+                if ( Archivo.LastIndexOf("\\") >= 0 )
                     return Archivo.Substring(0 , Archivo.LastIndexOf("\\") + 1);
                     else
-                    return "\\";
+                    return "";
             }
         }
         #endregion
@@ -185,9 +185,7 @@ namespace BelneTra.BD
             _Archivo = Archivo;
             Aplicacion = "No Especificada";
             Version = "1.0";
-            // Uses a 12-hour clock with no AM/PM marker, so sessions 12 hours apart on the same
-            // day get the same identifier and the same zip name.
-            _Sesion = DateTime.Now.ToString("yyyyMMdd hh:mm:ss");
+            _Sesion = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
 
             IniciaRecord();
         }
@@ -205,7 +203,7 @@ namespace BelneTra.BD
             _Archivo = Archivo;
             this.Aplicacion = Aplicacion;
             this.Version = Version;
-            _Sesion = DateTime.Now.ToString("yyyyMMdd hh:mm:ss");
+            _Sesion = DateTime.Now.ToString("yyyyMMdd HH:mm:ss");
 
             IniciaRecord();
 
@@ -455,9 +453,9 @@ namespace BelneTra.BD
         /// <returns>Momento|Mensaje|Tipo|Clase|Método|Linea</returns>
         public override string ToString()
         {
-            // Momento keeps only the time with a 12-hour clock and no date, e.g. 15:04:05.123
-            // prints as "03:04:05.12"; the date is only in the file header.
-            return string.Format("{0}|{1}|{2}|{3}|{4}|{5}", Momento.ToString("hh:mm:ss.ff"), Mensaje, Tipo, Clase, Metodo, Linea.ToString());
+            // Momento keeps only the time with a 24-hour clock and no date, e.g. 15:04:05.123
+            // prints as "15:04:05.12"; the date is only in the file header.
+            return string.Format("{0}|{1}|{2}|{3}|{4}|{5}", Momento.ToString("HH:mm:ss.ff"), Mensaje, Tipo, Clase, Metodo, Linea.ToString());
         }
     }
 

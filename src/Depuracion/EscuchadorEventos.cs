@@ -166,6 +166,10 @@ namespace BelneTra.Depuracion
             }
 
             AReg.AgregaRecord(((Exception)e.ExceptionObject).Message, Severity.Error);
+            // When the runtime ends the program after this event, the record is written and the
+            // report zipped and sent now, or they would be lost with it.
+            if (e.IsTerminating)
+                TerminaEscuchar();
             // Si por defecto se tiene que abortar de forma inmediata lo hace
             if (DetenerEnExcepcion)
                 Application.Exit();
@@ -355,7 +359,8 @@ namespace BelneTra.Depuracion
                 // Nombre de la informacion zip
                 string NombreArchivo = AReg.RutaArchivo + AReg.Aplicacion + "_" + AReg.Sesion.Replace(":","_") + ".zip";
                 // Lista de archivos a comprimir
-                string[] Imagenes = System.IO.Directory.GetFiles(AReg.RutaArchivo.Replace('\\', System.IO.Path.DirectorySeparatorChar), "Img_*.gif", System.IO.SearchOption.TopDirectoryOnly);
+                // "." names the folder of a log with no folder of its own, the current one.
+                string[] Imagenes = System.IO.Directory.GetFiles((AReg.RutaArchivo + ".").Replace('\\', System.IO.Path.DirectorySeparatorChar), "Img_*.gif", System.IO.SearchOption.TopDirectoryOnly);
                 // Takes every Img_*.gif in the log folder, including any left there earlier, and
                 // puts the log file last in the list. The zip name replaces ':' in the session
                 // text because Windows file names cannot contain it.

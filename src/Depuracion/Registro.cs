@@ -168,7 +168,7 @@ namespace BelneTra.Depuracion
         {
             // Same pipe-separated layout as Record.ToString; a "|" inside the message would shift
             // the fields for any reader splitting on it.
-            return string.Format("{0}|{1}|{2}|{3}|{4}|{5}", Momento.ToString("hh:mm:ss.ff"), _Mensaje, Tipo, Clase, Metodo, Linea.ToString());
+            return string.Format("{0}|{1}|{2}|{3}|{4}|{5}", Momento.ToString("HH:mm:ss.ff"), _Mensaje, Tipo, Clase, Metodo, Linea.ToString());
         }
     }
 }

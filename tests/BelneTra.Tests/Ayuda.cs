@@ -1,14 +1,16 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 
 namespace BelneTra.Tests
 {
-    /// <summary>What the tests share: fields of a shown form, a user's click, free ports.</summary>
+    /// <summary>What the tests share: fields of a shown form, a user's click, free ports, programs of their own.</summary>
     static class Ayuda
     {
         const BindingFlags Privado = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -23,6 +25,24 @@ namespace BelneTra.Tests
             int puerto = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             return puerto;
+        }
+
+        /// <summary>
+        /// Writes Programa.exe in the folder: a program whose Main is the public static method given (no arguments,
+        /// it returns the exit code), for the jobs that run as a program of their own.
+        /// </summary>
+        public static string Programa(string carpeta, MethodInfo cuerpo)
+        {
+            AssemblyBuilder ensamblado = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Programa"), AssemblyBuilderAccess.Save, carpeta);
+            TypeBuilder tipo = ensamblado.DefineDynamicModule("Programa", "Programa.exe").DefineType("P");
+            MethodBuilder main = tipo.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(int), Type.EmptyTypes);
+            ILGenerator il = main.GetILGenerator();
+            il.Emit(OpCodes.Call, cuerpo);
+            il.Emit(OpCodes.Ret);
+            tipo.CreateType();
+            ensamblado.SetEntryPoint(main, PEFileKinds.WindowApplication);
+            ensamblado.Save("Programa.exe");
+            return Path.Combine(carpeta, "Programa.exe");
         }
 
         /// <summary>A mouse click at (x, y) of the control, as the window system hands it in: button down, then up.</summary>

@@ -13,6 +13,7 @@ using BelneTra.Comunicacion.FTP;
 using BelneTra.Comunicacion.Mail;
 using BelneTra.Depuracion;
 using Xunit;
+using static BelneTra.Tests.Ayuda;
 
 namespace BelneTra.Tests
 {
@@ -31,15 +32,6 @@ namespace BelneTra.Tests
             Directory.CreateDirectory(CarpetaFtp);
             Smtp = Inicia("-m aiosmtpd -n -l 127.0.0.1:" + PuertoSmtp + " -c aiosmtpd.handlers.Mailbox " + Buzon, PuertoSmtp);
             Ftp = Inicia("-m pyftpdlib -i 127.0.0.1 -p " + PuertoFtp + " -w -u u -P p -d " + CarpetaFtp, PuertoFtp);
-        }
-
-        static int PuertoLibre()
-        {
-            TcpListener l = new TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            int puerto = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return puerto;
         }
 
         static Process Inicia(string argumentos, int puerto)
@@ -169,17 +161,35 @@ namespace BelneTra.Tests
         }
 
         [Fact]
-        public void LogFile_EscribeEncabezadoYRegistros()
+        public void LogFile_EscribeEncabezadoYRegistrosConHorasDe24()
         {
-            LogFile log = new LogFile(Carpeta + "sesion", "Pruebas", "2.1");
+            // El reloj local se pone por la tarde (Etc/GMT-N es UTC+N)
+            string zona = Environment.GetEnvironmentVariable("TZ");
+            int desfase = (15 - DateTime.UtcNow.Hour + 24) % 24;
+            if (desfase > 14)
+                desfase -= 24;
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (desfase > 0 ? "-" : "+") + Math.Abs(desfase));
+            TimeZoneInfo.ClearCachedData();
+            LogFile log;
+            try
+            {
+                log = new LogFile(Carpeta + "sesion", "Pruebas", "2.1");
+                for (int i = 1; i <= 11; i++)
+                    log.AgregaRecord("mensaje " + i);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zona);
+                TimeZoneInfo.ClearCachedData();
+            }
             Assert.Equal(Carpeta + "SESION.BRG", log.Archivo);
-            for (int i = 1; i <= 11; i++)
-                log.AgregaRecord("mensaje " + i);
             // El registro 11 pasa la capacidad de 10 y vacia la cola al archivo
             string[] lineas = File.ReadAllLines(log.Archivo);
             Assert.Equal(12, lineas.Length);
             Assert.StartsWith(log.Sesion + "|Pruebas|2.1|" + Process.GetCurrentProcess().Id + "|", lineas[0]);
-            Assert.Matches(@"^\d\d:\d\d:\d\d\.\d\d\|mensaje 1\|Info\|\|\|0$", lineas[1]);
+            Assert.Matches(@"^\d{8} 1[5-6]:\d\d:\d\d$", log.Sesion);
+            Assert.Matches(@"^1[5-6]:\d\d:\d\d\.\d\d\|mensaje 1\|Info\|\|\|0$", lineas[1]);
+            Assert.Equal("20241231 23:59:58", CidString.FechaToANSI(new DateTime(2024, 12, 31, 23, 59, 58)));
 
             log.AgregaRecord("falla", Severity.Error, "Forma.cs", "Void Guardar", 42);
             Assert.Equal(12, File.ReadAllLines(log.Archivo).Length);
@@ -242,6 +252,59 @@ namespace BelneTra.Tests
             File.Delete(subido);
             Assert.Equal(new[] { "Img_1.gif", "APP.BRG" }, Contenido(zip));
             Assert.Contains("|Fallo al pintar|Error|", TextoDe(zip, "APP.BRG"));
+        }
+
+        /// <summary>
+        /// El programa del proceso hijo: su bitacora tiene un nombre sin carpeta y un hilo de trabajo falla mientras el
+        /// hilo principal contesta el dialogo de error
+        /// </summary>
+        public static int ProgramaConHilo()
+        {
+            EscuchadorEventos escuchador = new EscuchadorEventos("HILO", "Pruebas", "1.0");
+            escuchador.FijaComunicacion("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("PUERTO_SMTP")), "Errores", "app@prueba.local", "soporte@prueba.local", "", "", "x", "Reporte");
+            escuchador.AdministrarExcepciones(false, true);
+            System.Windows.Forms.Timer reloj = new System.Windows.Forms.Timer();
+            reloj.Interval = 200;
+            reloj.Tick += delegate
+            {
+                ItHappens dialogo = Application.OpenForms.OfType<ItHappens>().FirstOrDefault();
+                if (dialogo != null)
+                    dialogo.BeginInvoke((MethodInvoker)delegate { CierraDialogo(false); });
+            };
+            reloj.Start();
+            new Thread(() => { throw new InvalidOperationException("Servidor de precios no responde"); }).Start();
+            Application.Run();
+            return 0;
+        }
+
+        [Fact]
+        public void EscuchadorEventos_ErrorEnOtroHiloLlegaALaBitacoraYAlCorreo()
+        {
+            string carpeta = Path.Combine(Path.GetTempPath(), "hilo_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(carpeta);
+            try
+            {
+                ProcessStartInfo programa = new ProcessStartInfo("mono", Programa(carpeta, typeof(BitacoraTests).GetMethod("ProgramaConHilo")))
+                { UseShellExecute = false, WorkingDirectory = carpeta, RedirectStandardError = true };
+                programa.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
+                programa.EnvironmentVariables["PUERTO_SMTP"] = Servidores.PuertoSmtp.ToString();
+                // Su error no atrapado va a su salida de errores, que se lee y se deja
+                using (Process p = Process.Start(programa))
+                {
+                    p.StandardError.ReadToEnd();
+                    Assert.True(p.WaitForExit(60000));
+                }
+
+                byte[] zip = Servidores.Adjuntos().Single().Value;
+                Assert.Equal(new[] { "Img_1.gif", "HILO.BRG" }, Contenido(zip));
+                Assert.Contains("|Servidor de precios no responde|Error|", TextoDe(zip, "HILO.BRG"));
+                // Sin carpeta en el nombre, la foto y el zip quedan junto a la bitacora
+                Assert.Single(Directory.GetFiles(carpeta, "Pruebas_*.zip"));
+            }
+            finally
+            {
+                Directory.Delete(carpeta, true);
+            }
         }
 
         [Fact]

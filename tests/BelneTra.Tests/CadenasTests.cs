@@ -37,6 +37,9 @@ namespace BelneTra.Tests
             Assert.Equal("string Sent_SQL;" + N + "Sent_SQL = \"SELECT * FROM T \\n\" + " + N
                 + "\"WHERE Id = '@Id' AND N = 'x' AND M = '' \\n\" + " + N + "\"AND O = '@Id' \\n\";" + N + N + N
                 + "Sent_SQL = Sent_SQL.Replace(\"@Id\", \"\");" + N, Codigo);
+            // A statement ending in a line break: its last line with text closes the expression.
+            Codigo = CidString.SQLSent_To_CSharpStr("SELECT *\nFROM Pedidos\n");
+            Assert.Equal("string Sent_SQL;" + N + "Sent_SQL = \"SELECT * \\n\" + " + N + "\"FROM Pedidos \\n\";" + N + N + N, Codigo);
             Codigo = CidString.SQLSent_To_CSharpStr("SELECT '@A', 'b'", false);
             Assert.EndsWith("Replace(\"@A\", \"\");" + N + "Sent_SQL = Sent_SQL.Replace(\"b\", \"\");" + N, Codigo);
         }

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Windows.Forms;
@@ -111,17 +109,9 @@ namespace BelneTra.Tests
             // The xunit domain has no entry assembly, so the program runs in its own domain.
             string Dir = Path.Combine(Path.GetTempPath(), "prog" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Dir);
-            AssemblyBuilder Ensamblado = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Programa"), AssemblyBuilderAccess.Save, Dir);
-            TypeBuilder Tipo = Ensamblado.DefineDynamicModule("Programa", "Programa.exe").DefineType("P");
-            MethodBuilder Main = Tipo.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(int), Type.EmptyTypes);
-            ILGenerator IL = Main.GetILGenerator();
-            IL.Emit(OpCodes.Call, typeof(SeguridadTests).GetMethod("Programa"));
-            IL.Emit(OpCodes.Ret);
-            Tipo.CreateType();
-            Ensamblado.SetEntryPoint(Main, PEFileKinds.WindowApplication);
-            Ensamblado.Save("Programa.exe");
+            string Exe = Ayuda.Programa(Dir, typeof(SeguridadTests).GetMethod("Programa"));
             AppDomain Dominio = AppDomain.CreateDomain("Programa", null, AppDomain.CurrentDomain.SetupInformation);
-            try { Assert.Equal(0, Dominio.ExecuteAssembly(Path.Combine(Dir, "Programa.exe"))); }
+            try { Assert.Equal(0, Dominio.ExecuteAssembly(Exe)); }
             finally { AppDomain.Unload(Dominio); Directory.Delete(Dir, true); }
         }
     }
