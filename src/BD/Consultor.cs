@@ -100,6 +100,14 @@ namespace BelneTra.BD
       p.Value = param.Argumento;
       cmd.Parameters.Add(p);
     }
+    /// <summary>
+    /// The provider factory the DataSet and DataTable methods need: the one named in the connection
+    /// data, or, for an instance built from a bare DbConnection, the one of that connection.
+    /// </summary>
+    private DbProviderFactory ObtenFabrica()
+    {
+      return _datos != null ? DbProviderFactories.GetFactory(_datos.Proveedor) : DbProviderFactories.GetFactory(Conx);
+    }
     public DbConnection Connection
     {
       get
@@ -466,9 +474,7 @@ namespace BelneTra.BD
       DbProviderFactory DbFactory = null;
       try
       {
-        // Needs _datos, which only the OrigenDeDatos constructor sets; an instance built from a
-        // bare DbConnection has none to read Proveedor from.
-        DbFactory = DbProviderFactories.GetFactory(_datos.Proveedor);
+        DbFactory = ObtenFabrica();
         Adaptador = DbFactory.CreateDataAdapter();
         Cmd = Conx.CreateCommand();
         Cmd.Connection = Conx;
@@ -503,7 +509,7 @@ namespace BelneTra.BD
       DbProviderFactory DbFactory = null;
       try
       {
-        DbFactory = DbProviderFactories.GetFactory(_datos.Proveedor);
+        DbFactory = ObtenFabrica();
         Adaptador = DbFactory.CreateDataAdapter();
         Cmd = Conx.CreateCommand();
         Cmd.Connection = Conx;
@@ -538,7 +544,7 @@ namespace BelneTra.BD
       DbProviderFactory DbFactory = null;
       try
       {
-        DbFactory = DbProviderFactories.GetFactory(_datos.Proveedor);
+        DbFactory = ObtenFabrica();
         Adaptador = DbFactory.CreateDataAdapter();
         Cmd = Conx.CreateCommand();
         Cmd.Connection = Conx;
@@ -573,7 +579,7 @@ namespace BelneTra.BD
       DbProviderFactory DbFactory = null;
       try
       {
-        DbFactory = DbProviderFactories.GetFactory(_datos.Proveedor);
+        DbFactory = ObtenFabrica();
         Adaptador = DbFactory.CreateDataAdapter();
         Cmd = Conx.CreateCommand();
         Cmd.Connection = Conx;
@@ -614,7 +620,7 @@ namespace BelneTra.BD
       DbProviderFactory DbFactory = null;
       try
       {
-        DbFactory = DbProviderFactories.GetFactory(_datos.Proveedor);
+        DbFactory = ObtenFabrica();
         Adaptador = DbFactory.CreateDataAdapter();
         Cmd = Conx.CreateCommand();
         Cmd.Connection = Conx;

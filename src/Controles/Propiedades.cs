@@ -281,11 +281,10 @@ namespace BelneTra.Controles
                     Aux = Seguridad.Encriptador.Desencripta(Aux, "Encriptacion Para Propiedad");
                 while (Aux != null) 
                 {
-                    // Only the text between the first and second '|' is kept as the value, so
-                    // "a|b|c" reloads as name "a" and value "b". Entries are added without a
-                    // duplicate check, so a repeated name in the file yields two entries, and
-                    // GetValue returns the first.
-                    Divide = Aux.Split('|');
+                    // Everything after the first '|' is the value, so "a|b|c" reloads as name "a"
+                    // and value "b|c". Entries are added without a duplicate check, so a repeated
+                    // name in the file yields two entries, and GetValue returns the first.
+                    Divide = Aux.Split(new char[] { '|' }, 2);
                     this.Properties.Add(Divide[0]);
                     
                     if (Divide.Length >= 2)

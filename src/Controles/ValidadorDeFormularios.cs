@@ -91,7 +91,7 @@ namespace BelneTra.Controles
         /// fails on Insert and Update with "NOMBRE es un dato obligatorio..." and is ignored on
         /// Delete. Controls with no Tag, or with a one-part Tag, are skipped.
         /// </summary>
-        public bool ValidateNotNull(Operation oper, ContainerControl Contenedor)
+        public bool ValidateNotNull(Operation oper, Control Contenedor)
         {
             string Val = "";                                    // Todos los controles del usuario deberan tener su Tag parameter como minimo así:
                                                                 // Este Campo|IUD|ISI|ISF|... donde IUD representan Operaciones a validar
@@ -135,14 +135,16 @@ namespace BelneTra.Controles
                 // Si el control es un Contenedor llama al metodo recursivo y continua (Busca a los controles)
                 try
                 {
-                    // The cast doubles as a type test. Only ContainerControl descendants, such as
-                    // a UserControl, are searched recursively. Panel and GroupBox derive from
-                    // other classes, so the cast fails and their children are not visited. Any
-                    // other control falls through to the TextBox test.
-                    ContainerControl Temp1 = (ContainerControl)Contenedor.Controls[ind];
-                    if (!ValidateNotNull(oper, Temp1))
-                        Band = false;
-                    continue;
+                    // Every control that holds others, such as a UserControl, GroupBox, Panel or
+                    // TabPage, is searched recursively. Any other control falls through to the
+                    // TextBox test.
+                    Control Temp1 = Contenedor.Controls[ind];
+                    if (Temp1.HasChildren)
+                    {
+                        if (!ValidateNotNull(oper, Temp1))
+                            Band = false;
+                        continue;
+                    }
                 } catch(Exception e)
                 {
                     // Siguiente Opcion
@@ -292,7 +294,7 @@ namespace BelneTra.Controles
         /// Tag layout is "Label|Ops|IntOps|FloatOps". The third part lists the operations for which
         /// the text must parse as an int. Tags with fewer than three parts are skipped.
         /// </summary>
-        public bool ValidateInteger(Operation oper, ContainerControl Contenedor)
+        public bool ValidateInteger(Operation oper, Control Contenedor)
         {
             string[] Partes;                                    // Insert Update Delete respectivamente
             bool Band = true;                                   // ISI, ISF, etc. Indican seguido de la letra I iven, S=String, F=Float para el tipo
@@ -328,10 +330,13 @@ namespace BelneTra.Controles
                 // Si el control es un Contenedor llama al metodo recursivo y continua (Busca a los controles)
                 try
                 {
-                    ContainerControl Temp1 = (ContainerControl)Contenedor.Controls[ind];
-                    if (!ValidateInteger(oper, Temp1))
-                        Band = false;
-                    continue;
+                    Control Temp1 = Contenedor.Controls[ind];
+                    if (Temp1.HasChildren)
+                    {
+                        if (!ValidateInteger(oper, Temp1))
+                            Band = false;
+                        continue;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -394,7 +399,7 @@ namespace BelneTra.Controles
         /// Uses the same Tag layout, where the fourth part lists the operations for which the text
         /// must parse as a float.
         /// </summary>
-        public bool ValidateFloating(Operation oper, ContainerControl Contenedor)
+        public bool ValidateFloating(Operation oper, Control Contenedor)
         {
             string[] Partes;                                    // Insert Update Delete respectivamente
             bool Band = true;                                   // ISI, ISF, etc. Indican seguido de la letra I iven, S=String, F=Float para el tipo
@@ -433,10 +438,13 @@ namespace BelneTra.Controles
                 // Si el control es un Contenedor llama al metodo recursivo y continua (Busca a los controles)
                 try
                 {
-                    ContainerControl Temp1 = (ContainerControl)Contenedor.Controls[ind];
-                    if (!ValidateFloating(oper, Temp1))
-                        Band = false;
-                    continue;
+                    Control Temp1 = Contenedor.Controls[ind];
+                    if (Temp1.HasChildren)
+                    {
+                        if (!ValidateFloating(oper, Temp1))
+                            Band = false;
+                        continue;
+                    }
                 }
                 catch (Exception e)
                 {

@@ -130,7 +130,10 @@ namespace BelneTra.Tests
                 TextBox codigo = new TextBox { Tag = "Codigo|D" };
                 uc.Controls.Add(codigo);
                 ComboBox pais = new ComboBox { Tag = "Pais|I" };
-                f.Controls.AddRange(new Control[] { nombre, edad, peso, cantidad, uc, pais });
+                GroupBox grupo = new GroupBox();
+                TextBox zona = new TextBox { Tag = "Zona|I" };
+                grupo.Controls.Add(zona);
+                f.Controls.AddRange(new Control[] { nombre, edad, peso, cantidad, uc, pais, grupo });
                 ValidadorDeFormularios v = new ValidadorDeFormularios();
                 Assert.NotNull(v.IconoError);
                 Assert.True(v.ValidateForm(Operation.Insert));   // no form yet: nothing is checked
@@ -141,9 +144,10 @@ namespace BelneTra.Tests
                 Assert.Equal("NOMBRE es un dato obligatorio, introduzca valor", err.GetError(nombre));
                 Assert.Equal("CANTIDAD es un dato obligatorio, introduzca valor", err.GetError(cantidad));
                 Assert.Equal("PAIS es un dato obligatorio, seleccione/introduzca valor", err.GetError(pais));
+                Assert.Equal("ZONA es un dato obligatorio, introduzca valor", err.GetError(zona));
                 Assert.Equal("", err.GetError(codigo));
 
-                nombre.Text = "Ana"; cantidad.Text = "3"; pais.Text = "MX";
+                nombre.Text = "Ana"; cantidad.Text = "3"; pais.Text = "MX"; zona.Text = "Norte";
                 edad.Text = "4.5";
                 Assert.False(v.ValidateForm(Operation.Insert));
                 Assert.Equal("", err.GetError(nombre));
@@ -209,6 +213,7 @@ namespace BelneTra.Tests
             p.SetValue("Servidor", "127.0.0.1");
             p.SetValue("Usuario", "ana");
             p.SetValue("Servidor", "localhost");
+            p.SetValue("Filtro", "A|B");
             p.SaveData();
             string contenido = File.ReadAllText(Path.Combine(Dir, "conf.txt"));
             Assert.Equal(!cifrado, contenido.Contains("Servidor|localhost"));
@@ -216,8 +221,9 @@ namespace BelneTra.Tests
             Propiedades q = new Propiedades { Path = Dir + "\\", FileName = "conf.txt", Crypted = cifrado };
             q.AddProperty("Viejo", "1");
             q.LoadData();
-            Assert.Equal(new[] { "Servidor", "Usuario" }, q.GetProperties());
+            Assert.Equal(new[] { "Servidor", "Usuario", "Filtro" }, q.GetProperties());
             Assert.Equal("localhost", q.GetValue("Servidor"));
+            Assert.Equal("A|B", q.GetValue("Filtro"));
             Assert.Equal("ana", q.GetValue(1));
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -109,6 +110,12 @@ namespace BelneTra.Tests
             DataTable t = Nuevo().ExecuteTable(Id(2), false, "SELECT nombre FROM cliente WHERE id <> @id", true);
             Assert.Equal("Ana", t.Rows.Cast<DataRow>().Single()[0]);
             Assert.Null(Nuevo().ExecuteTable("DELETE FROM cliente WHERE id = 9"));
+            // On a bare connection the factory is the connection's own.
+            using (DbConnection conexion = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
+            {
+                conexion.ConnectionString = "Data Source=" + db;
+                Assert.Equal(2, new Consultor(conexion).ExecuteDataset("SELECT * FROM cliente").Tables[0].Rows.Count);
+            }
         }
 
         [Fact]
