@@ -16,12 +16,5 @@ namespace BelneTra.Entrada
         public Field()
         {
         }
-
-        public Field(string name, FieldType fieldType, int length)
-        {
-            Name = name;
-            FieldType = fieldType;
-            Length = length;
-        }
     }
 }

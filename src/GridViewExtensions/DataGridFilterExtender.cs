@@ -26,6 +26,13 @@ namespace BelneTra.Controles.Grid.GridViewExtensions
         private bool _filterTextVisible = true;
         private bool _initializing;
         private bool _suspended;
+        private RefreshMode _autoRefreshMode = RefreshMode.OnInput;
+        private bool _keepFilters;
+        private LogicalOperators _operator = LogicalOperators.And;
+        private FilterErrorModes _messageErrorMode = FilterErrorModes.General;
+        private FilterErrorModes _consoleErrorMode = FilterErrorModes.Off;
+        private LogicalOperators _baseFilterOperator = LogicalOperators.And;
+        private bool _baseFilterEnabled = true;
 
         public event EventHandler BeforeFiltersChanging;
         public event EventHandler AfterFiltersChanged;
@@ -38,12 +45,6 @@ namespace BelneTra.Controles.Grid.GridViewExtensions
             _label.Text = "Filter";
             _label.TextAlign = ContentAlignment.MiddleLeft;
             _strip.Controls.Add(_label);
-            AutoRefreshMode = RefreshMode.OnInput;
-            Operator = LogicalOperators.And;
-            MessageErrorMode = FilterErrorModes.General;
-            ConsoleErrorMode = FilterErrorModes.Off;
-            BaseFilterOperator = LogicalOperators.And;
-            BaseFilterEnabled = true;
         }
 
         #region Properties
@@ -90,20 +91,48 @@ namespace BelneTra.Controles.Grid.GridViewExtensions
             set { _filterFactory = value; }
         }
 
-        public RefreshMode AutoRefreshMode { get; set; }
+        public RefreshMode AutoRefreshMode
+        {
+            get { return _autoRefreshMode; }
+            set { _autoRefreshMode = value; }
+        }
         /// <summary>
         /// Whether the filters of columns with the same name are kept when the data source changes.
         /// </summary>
-        public bool KeepFilters { get; set; }
+        public bool KeepFilters
+        {
+            get { return _keepFilters; }
+            set { _keepFilters = value; }
+        }
         /// <summary>
         /// Joins the columns' filters. It and the base filter settings take effect on the next
         /// change or RefreshFilters.
         /// </summary>
-        public LogicalOperators Operator { get; set; }
-        public FilterErrorModes MessageErrorMode { get; set; }
-        public FilterErrorModes ConsoleErrorMode { get; set; }
-        public LogicalOperators BaseFilterOperator { get; set; }
-        public bool BaseFilterEnabled { get; set; }
+        public LogicalOperators Operator
+        {
+            get { return _operator; }
+            set { _operator = value; }
+        }
+        public FilterErrorModes MessageErrorMode
+        {
+            get { return _messageErrorMode; }
+            set { _messageErrorMode = value; }
+        }
+        public FilterErrorModes ConsoleErrorMode
+        {
+            get { return _consoleErrorMode; }
+            set { _consoleErrorMode = value; }
+        }
+        public LogicalOperators BaseFilterOperator
+        {
+            get { return _baseFilterOperator; }
+            set { _baseFilterOperator = value; }
+        }
+        public bool BaseFilterEnabled
+        {
+            get { return _baseFilterEnabled; }
+            set { _baseFilterEnabled = value; }
+        }
 
         public FilterPosition FilterBoxPosition
         {
@@ -265,7 +294,7 @@ namespace BelneTra.Controles.Grid.GridViewExtensions
             if (KeepFilters)
                 for (int i = 0; i < _filters.Count; i++) kept[_columns[i].DataPropertyName] = _filters[i].GetFilter(_columns[i].DataPropertyName);
             UnbindFilters();
-            IGridFilterFactory factory = _filterFactory ?? new DefaultGridFilterFactory();
+            IGridFilterFactory factory = _filterFactory != null ? _filterFactory : new DefaultGridFilterFactory();
             _suspended = true;
             foreach (DataGridViewColumn column in _grid.Columns)
             {

@@ -42,6 +42,4 @@ namespace BelneTra.Controles.Grid.GridViewExtensions
             set { _gridFilter = value; }
         }
     }
-
-    public delegate void GridFilterEventHandler(object sender, GridFilterEventArgs e);
 }

@@ -14,7 +14,7 @@ namespace Microsoft.Data.ConnectionUI
 	public class DataConnectionDialog : Form
 	{
 		private readonly List<DataSource> _dataSources = new List<DataSource>();
-		private readonly DataSource _unspecifiedDataSource = new DataSource("", "<other>");
+		private readonly DataSource _unspecifiedDataSource = new DataSource("<other>");
 		private readonly ComboBox dataSourceComboBox = new ComboBox();
 		private readonly ComboBox dataProviderComboBox = new ComboBox();
 		private readonly TextBox connectionStringTextBox = new TextBox();

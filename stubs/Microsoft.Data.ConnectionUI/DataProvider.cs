@@ -26,8 +26,6 @@ namespace Microsoft.Data.ConnectionUI
 		/// </summary>
 		public string Name { get { return _name; } }
 
-		public string DisplayName { get { return _displayName; } }
-
 		public override string ToString() { return _displayName; }
 	}
 }

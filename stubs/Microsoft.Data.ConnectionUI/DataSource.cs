@@ -9,26 +9,20 @@ namespace Microsoft.Data.ConnectionUI
 	/// </summary>
 	public class DataSource
 	{
-		public static readonly DataSource SqlDataSource = new DataSource("MicrosoftSqlServer", "Microsoft SQL Server", DataProvider.SqlDataProvider);
-		public static readonly DataSource SqlFileDataSource = new DataSource("MicrosoftSqlServerFile", "Microsoft SQL Server Database File", DataProvider.SqlDataProvider);
-		public static readonly DataSource OracleDataSource = new DataSource("Oracle", "Oracle Database", DataProvider.OracleDataProvider);
-		public static readonly DataSource AccessDataSource = new DataSource("MicrosoftAccess", "Microsoft Access Database File", DataProvider.OleDBDataProvider);
-		public static readonly DataSource OdbcDataSource = new DataSource("MicrosoftOdbcDsn", "Microsoft ODBC Data Source", DataProvider.OdbcDataProvider);
+		public static readonly DataSource SqlDataSource = new DataSource("Microsoft SQL Server", DataProvider.SqlDataProvider);
+		public static readonly DataSource SqlFileDataSource = new DataSource("Microsoft SQL Server Database File", DataProvider.SqlDataProvider);
+		public static readonly DataSource OracleDataSource = new DataSource("Oracle Database", DataProvider.OracleDataProvider);
+		public static readonly DataSource AccessDataSource = new DataSource("Microsoft Access Database File", DataProvider.OleDBDataProvider);
+		public static readonly DataSource OdbcDataSource = new DataSource("Microsoft ODBC Data Source", DataProvider.OdbcDataProvider);
 
-		private readonly string _name;
 		private readonly string _displayName;
 		private readonly List<DataProvider> _providers = new List<DataProvider>();
 
-		public DataSource(string name, string displayName, params DataProvider[] providers)
+		public DataSource(string displayName, params DataProvider[] providers)
 		{
-			_name = name;
 			_displayName = displayName;
 			_providers.AddRange(providers);
 		}
-
-		public string Name { get { return _name; } }
-
-		public string DisplayName { get { return _displayName; } }
 
 		/// <summary>
 		/// Providers offered for this source, the first one selected by default.

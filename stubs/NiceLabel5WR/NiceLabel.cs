@@ -12,6 +12,7 @@ namespace NiceLabel5WR
     public class NiceLabel
     {
         string _FileName;
+        string _PrinterName;
         WRVars _Variables = new WRVars();
 
         public NiceLabel(string FileName)
@@ -27,7 +28,7 @@ namespace NiceLabel5WR
             }
         }
 
-        public string PrinterName { get; set; }
+        public string PrinterName { get { return _PrinterName; } set { _PrinterName = value; } }
 
         public WRVars Variables { get { return _Variables; } }
 

@@ -224,7 +224,7 @@ namespace ServidorSql
             {
                 foreach (object[] f in filas)
                     if (!(f[i] is DBNull)) { tipos[i] = f[i].GetType(); break; }
-                Type t = tipos[i] ?? declarados[i];
+                Type t = tipos[i] != null ? tipos[i] : declarados[i];
                 W.Write(0);
                 U16(1);
                 switch (Type.GetTypeCode(t))

@@ -10,7 +10,13 @@ namespace Yogesh.ExcelXml
 {
     public class DocumentProperties
     {
-        public string Author { get; set; }
+        string _author = "";
+
+        public string Author
+        {
+            get { return _author; }
+            set { _author = value; }
+        }
     }
 
     public class ExcelXmlWorkbook
@@ -19,25 +25,20 @@ namespace Yogesh.ExcelXml
         const string O = "urn:schemas-microsoft-com:office:office";
         const string X = "urn:schemas-microsoft-com:office:excel";
 
-        List<Worksheet> Hojas = new List<Worksheet>();
+        Worksheet Hoja = new Worksheet("Sheet1");
+        DocumentProperties _properties = new DocumentProperties();
 
-        public DocumentProperties Properties { get; private set; }
-
-        public ExcelXmlWorkbook()
+        public DocumentProperties Properties
         {
-            Properties = new DocumentProperties();
+            get { return _properties; }
         }
 
         /// <summary>
-        /// Gives the sheet at that position, adding empty sheets up to it.
+        /// Gives the workbook's sheet; the Exporter writes one, at index 0.
         /// </summary>
         public Worksheet this[int indice]
         {
-            get
-            {
-                while (Hojas.Count <= indice) Hojas.Add(new Worksheet("Sheet" + (Hojas.Count + 1)));
-                return Hojas[indice];
-            }
+            get { return Hoja; }
         }
 
         /// <summary>
@@ -48,17 +49,16 @@ namespace Yogesh.ExcelXml
         {
             List<XmlStyle> Estilos = new List<XmlStyle>();
             List<XmlStyle> EstilosFecha = new List<XmlStyle>();
-            foreach (Worksheet H in Hojas)
-                foreach (Row R in H.Renglones)
-                    foreach (Cell C in R.Celdas)
+            foreach (Row R in Hoja.Renglones)
+                foreach (Cell C in R.Celdas)
+                {
+                    if (C.Value is DateTime)
                     {
-                        if (C.Value is DateTime)
-                        {
-                            if (!EstilosFecha.Contains(C.Style)) EstilosFecha.Add(C.Style);
-                        }
-                        else if (C.Style != null && !Estilos.Contains(C.Style))
-                            Estilos.Add(C.Style);
+                        if (!EstilosFecha.Contains(C.Style)) EstilosFecha.Add(C.Style);
                     }
+                    else if (C.Style != null && !Estilos.Contains(C.Style))
+                        Estilos.Add(C.Style);
+                }
 
             XmlWriterSettings Opciones = new XmlWriterSettings();
             Opciones.Indent = true;
@@ -72,8 +72,7 @@ namespace Yogesh.ExcelXml
                 W.WriteAttributeString("xmlns", "ss", null, SS);
 
                 W.WriteStartElement("DocumentProperties", O);
-                W.WriteElementString("Author", O, Properties.Author ?? "");
-                W.WriteElementString("Created", O, DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture));
+                W.WriteElementString("Author", O, Properties.Author);
                 W.WriteEndElement();
 
                 W.WriteStartElement("", "Styles", SS);
@@ -81,53 +80,49 @@ namespace Yogesh.ExcelXml
                 for (int i = 0; i < EstilosFecha.Count; i++) EscribeEstilo(W, "d" + i, EstilosFecha[i], true);
                 W.WriteEndElement();
 
-                foreach (Worksheet H in Hojas)
+                W.WriteStartElement("", "Worksheet", SS);
+                W.WriteAttributeString("ss", "Name", SS, Hoja.Name);
+                W.WriteStartElement("", "Table", SS);
+                foreach (Row R in Hoja.Renglones)
                 {
-                    W.WriteStartElement("", "Worksheet", SS);
-                    W.WriteAttributeString("ss", "Name", SS, H.Name);
-                    W.WriteStartElement("", "Table", SS);
-                    foreach (Row R in H.Renglones)
+                    W.WriteStartElement("", "Row", SS);
+                    if (R.Height > 0)
                     {
-                        W.WriteStartElement("", "Row", SS);
-                        if (R.Height > 0)
-                        {
-                            W.WriteAttributeString("ss", "Height", SS, R.Height.ToString(CultureInfo.InvariantCulture));
-                            W.WriteAttributeString("ss", "CustomHeight", SS, "1");
-                        }
-                        // Cells covered by a merge are not written, so the next one names its column.
-                        int Siguiente = 0;
-                        foreach (Cell C in R.Celdas)
-                        {
-                            if (C.Cubierta) continue;
-                            W.WriteStartElement("", "Cell", SS);
-                            if (C.Columna != Siguiente) W.WriteAttributeString("ss", "Index", SS, (C.Columna + 1).ToString());
-                            Siguiente = C.Columna + C.UnirDerecha + 1;
-                            if (C.UnirDerecha > 0) W.WriteAttributeString("ss", "MergeAcross", SS, C.UnirDerecha.ToString());
-                            if (C.UnirAbajo > 0) W.WriteAttributeString("ss", "MergeDown", SS, C.UnirAbajo.ToString());
-                            if (C.Value is DateTime)
-                                W.WriteAttributeString("ss", "StyleID", SS, "d" + EstilosFecha.IndexOf(C.Style));
-                            else if (C.Style != null)
-                                W.WriteAttributeString("ss", "StyleID", SS, "s" + Estilos.IndexOf(C.Style));
-                            EscribeDato(W, C.Value);
-                            W.WriteEndElement();
-                        }
-                        W.WriteEndElement();
+                        W.WriteAttributeString("ss", "Height", SS, R.Height.ToString(CultureInfo.InvariantCulture));
+                        W.WriteAttributeString("ss", "CustomHeight", SS, "1");
                     }
-                    W.WriteEndElement();
-
-                    if (H.FreezeTopRows > 0)
+                    // Cells covered by a merge are not written, so the next one names its column.
+                    int Siguiente = 0;
+                    foreach (Cell C in R.Celdas)
                     {
-                        string Filas = H.FreezeTopRows.ToString();
-                        W.WriteStartElement("WorksheetOptions", X);
-                        W.WriteElementString("FreezePanes", X, "");
-                        W.WriteElementString("FrozenNoSplit", X, "");
-                        W.WriteElementString("SplitHorizontal", X, Filas);
-                        W.WriteElementString("TopRowBottomPane", X, Filas);
-                        W.WriteElementString("ActivePane", X, "2");
+                        if (C.Cubierta) continue;
+                        W.WriteStartElement("", "Cell", SS);
+                        if (C.Columna != Siguiente) W.WriteAttributeString("ss", "Index", SS, (C.Columna + 1).ToString());
+                        Siguiente = C.Columna + C.UnirDerecha + 1;
+                        if (C.UnirDerecha > 0) W.WriteAttributeString("ss", "MergeAcross", SS, C.UnirDerecha.ToString());
+                        if (C.Value is DateTime)
+                            W.WriteAttributeString("ss", "StyleID", SS, "d" + EstilosFecha.IndexOf(C.Style));
+                        else if (C.Style != null)
+                            W.WriteAttributeString("ss", "StyleID", SS, "s" + Estilos.IndexOf(C.Style));
+                        EscribeDato(W, C.Value);
                         W.WriteEndElement();
                     }
                     W.WriteEndElement();
                 }
+                W.WriteEndElement();
+
+                if (Hoja.FreezeTopRows > 0)
+                {
+                    string Filas = Hoja.FreezeTopRows.ToString();
+                    W.WriteStartElement("WorksheetOptions", X);
+                    W.WriteElementString("FreezePanes", X, "");
+                    W.WriteElementString("FrozenNoSplit", X, "");
+                    W.WriteElementString("SplitHorizontal", X, Filas);
+                    W.WriteElementString("TopRowBottomPane", X, Filas);
+                    W.WriteElementString("ActivePane", X, "2");
+                    W.WriteEndElement();
+                }
+                W.WriteEndElement();
                 W.WriteEndElement();
                 W.WriteEndDocument();
             }
@@ -187,8 +182,8 @@ namespace Yogesh.ExcelXml
         }
 
         /// <summary>
-        /// Types the cell from its value: numbers, dates and booleans keep their type, the rest is
-        /// text. Null or empty text writes no data.
+        /// Types the cell from its value: numbers and dates keep their type, the rest is text. Null
+        /// or empty text writes no data.
         /// </summary>
         static void EscribeDato(XmlWriter W, object valor)
         {
@@ -200,11 +195,6 @@ namespace Yogesh.ExcelXml
             {
                 Tipo = "DateTime";
                 Texto = ((DateTime)valor).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
-            }
-            else if (Codigo == TypeCode.Boolean)
-            {
-                Tipo = "Boolean";
-                Texto = (bool)valor ? "1" : "0";
             }
             else if (Codigo >= TypeCode.SByte && Codigo <= TypeCode.Decimal)
             {

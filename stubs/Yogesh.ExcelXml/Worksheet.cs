@@ -7,22 +7,32 @@ namespace Yogesh.ExcelXml
     public class Worksheet
     {
         internal List<Row> Renglones = new List<Row>();
+        string _name;
+        int _freezeTopRows;
 
-        public string Name { get; set; }
+        public string Name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
 
         /// <summary>
         /// Number of rows kept in view at the top while scrolling; 0 freezes nothing.
         /// </summary>
-        public int FreezeTopRows { get; set; }
+        public int FreezeTopRows
+        {
+            get { return _freezeTopRows; }
+            set { _freezeTopRows = value; }
+        }
 
         internal Worksheet(string nombre)
         {
-            Name = nombre;
+            _name = nombre;
         }
 
         public Row AddRow()
         {
-            Row Renglon = new Row(this, Renglones.Count);
+            Row Renglon = new Row();
             Renglones.Add(Renglon);
             return Renglon;
         }
@@ -31,18 +41,15 @@ namespace Yogesh.ExcelXml
     public class Row
     {
         internal List<Cell> Celdas = new List<Cell>();
-        internal Worksheet Hoja;
-        internal int Indice;
+        double _height;
 
         /// <summary>
         /// Height in points; 0 leaves the spreadsheet's own height.
         /// </summary>
-        public double Height { get; set; }
-
-        internal Row(Worksheet hoja, int indice)
+        public double Height
         {
-            Hoja = hoja;
-            Indice = indice;
+            get { return _height; }
+            set { _height = value; }
         }
 
         /// <summary>
@@ -70,14 +77,24 @@ namespace Yogesh.ExcelXml
         internal Row Renglon;
         internal int Columna;
         internal int UnirDerecha;
-        internal int UnirAbajo;
         internal bool Cubierta;
+        object _value;
+        XmlStyle _style;
 
         /// <summary>
-        /// Numbers, dates and booleans keep their type in the file; anything else is text.
+        /// Numbers and dates keep their type in the file; anything else is text.
         /// </summary>
-        public object Value { get; set; }
-        public XmlStyle Style { get; set; }
+        public object Value
+        {
+            get { return _value; }
+            set { _value = value; }
+        }
+
+        public XmlStyle Style
+        {
+            get { return _style; }
+            set { _style = value; }
+        }
 
         internal Cell(Row renglon, int columna)
         {
@@ -98,17 +115,14 @@ namespace Yogesh.ExcelXml
         }
 
         /// <summary>
-        /// Joins the cells between both corners into the first one; the others are not written.
+        /// Joins the cells of a row from the first to the last into the first one; the others are
+        /// not written.
         /// </summary>
         public void Merge()
         {
-            Worksheet Hoja = Inicio.Renglon.Hoja;
             Inicio.UnirDerecha = Fin.Columna - Inicio.Columna;
-            Inicio.UnirAbajo = Fin.Renglon.Indice - Inicio.Renglon.Indice;
-            for (int r = Inicio.Renglon.Indice; r <= Fin.Renglon.Indice; r++)
-                for (int c = Inicio.Columna; c <= Fin.Columna; c++)
-                    if (r != Inicio.Renglon.Indice || c != Inicio.Columna)
-                        Hoja.Renglones[r][c].Cubierta = true;
+            for (int c = Inicio.Columna + 1; c <= Fin.Columna; c++)
+                Inicio.Renglon[c].Cubierta = true;
         }
     }
 }

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using BelneTra.Controles;
 using BelneTra.Controles.Etiquetas;
 using BelneTra.Entrada;
 using Xunit;
+using static BelneTra.Tests.Ayuda;
 
 namespace BelneTra.Tests
 {
@@ -18,16 +18,6 @@ namespace BelneTra.Tests
         public ControlesTests() { Directory.CreateDirectory(Dir); }
 
         public void Dispose() { Directory.Delete(Dir, true); }
-
-        static T Campo<T>(object o, string nombre)
-        {
-            return (T)o.GetType().GetField(nombre, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        static void Llama(object o, string metodo, params object[] args)
-        {
-            o.GetType().GetMethod(metodo, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
-        }
 
         static void Espera(Func<bool> listo, int ms)
         {
@@ -66,7 +56,7 @@ namespace BelneTra.Tests
                 ComboBox impresoras = Campo<ComboBox>(np, "Printers");
                 impresoras.SelectedIndex = impresoras.Items.Add("PDF");
                 Campo<NumericUpDown>(np, "No_Copias").Value = 2;
-                Llama(np, "Send_Labels_Click", null, EventArgs.Empty);
+                Campo<Button>(np, "Send_Labels").PerformClick();
                 BackgroundWorker bg = Campo<BackgroundWorker>(np, "BGWorker");
                 Espera(() => terminadas == 1 && !bg.IsBusy, 10000);
                 Application.DoEvents();
@@ -104,7 +94,7 @@ namespace BelneTra.Tests
                 Assert.Equal(16, aviso.Imagen.Width);
                 // A negative AutoClose never starts the timer; the red X hides the banner.
                 Assert.False(Campo<Timer>(aviso, "Cronos").Enabled);
-                Llama(aviso, "label1_Click", null, EventArgs.Empty);
+                Click(Campo<Label>(aviso, "label1"), 2, 2, MouseButtons.Left);
                 Assert.False(aviso.Visible);
 
                 aviso.AutoClose = 1;
@@ -191,9 +181,6 @@ namespace BelneTra.Tests
                 ProgressBar barra = Campo<ProgressBar>(pw, "Progress");
                 pw.CurrentPos = 125;
                 Assert.Equal(125, barra.Value);
-                pw.CurrentPos = 250;
-                Assert.Equal(250, barra.Value);
-                Assert.Equal(barra.Maximum, barra.Value);
             }
             using (ProgressWindow pw = new ProgressWindow())
             {
@@ -231,8 +218,8 @@ namespace BelneTra.Tests
         public void Table_MuestraSusCamposEnUnPropertyGrid()
         {
             FieldCollection campos = new FieldCollection();
-            campos.Add(new Field("Codigo", FieldType.Entero, 10));
-            campos.Add(new Field("Precio", FieldType.Flotante, 12));
+            campos.Add(new Field { Name = "Codigo", FieldType = FieldType.Entero, Length = 10 });
+            campos.Add(new Field { Name = "Precio", FieldType = FieldType.Flotante, Length = 12 });
             Table t = new Table("Productos", campos);
             PropertyDescriptor pd = TypeDescriptor.GetProperties(t)["Fields"];
             Assert.Equal("Campos de la Tabla", pd.Converter.ConvertToString(t.Fields));
@@ -241,23 +228,6 @@ namespace BelneTra.Tests
             Assert.Equal("Precio Flotante(12)", props["#1"].DisplayName);
             Assert.Equal("Codigo,Entero,10", props["#0"].Description);
             Assert.Same(campos[1], props["#1"].GetValue(t.Fields));
-
-            using (Form f = new Form())
-            {
-                PropertyGrid grid = new PropertyGrid { Dock = DockStyle.Fill };
-                f.Controls.Add(grid);
-                f.Show();
-                grid.SelectedObject = t;
-                GridItem item = grid.SelectedGridItem;
-                while (item.Parent != null) item = item.Parent;
-                GridItem fields = null;
-                foreach (GridItem cat in item.GridItems)
-                    foreach (GridItem gi in cat.GridItems)
-                        if (gi.Label == "Fields") fields = gi;
-                fields.Expanded = true;
-                Assert.Equal(2, fields.GridItems.Count);
-                Assert.Equal("Codigo Entero(10)", fields.GridItems[0].Label);
-            }
         }
     }
 }

@@ -178,27 +178,12 @@ namespace BelneTra.Tests
             Assert.Equal("20001231 13:05:06", Consultor.FechaToANSI(new DateTime(2000, 12, 31, 13, 5, 6)));
         }
 
-        /// <summary>Drives the connection dialog, once it is shown, from a timer.</summary>
-        static Timer Conduce(Action<DataConnectionDialog> accion)
-        {
-            Timer t = new Timer { Interval = 100 };
-            t.Tick += (s, e) =>
-            {
-                DataConnectionDialog d = Application.OpenForms.OfType<DataConnectionDialog>().FirstOrDefault();
-                if (d == null || !d.Visible) return;
-                t.Stop();
-                accion(d);
-            };
-            t.Start();
-            return t;
-        }
-
         [Fact]
         public void Dialogo_AceptarGuardaElOrigenElegido()
         {
             string archivo = Path.Combine(dir, "odbc.cfg");
             OrigenDeDatos elegido;
-            using (Conduce(d =>
+            using (new Responde<DataConnectionDialog>(d =>
             {
                 ComboBox origenes = (ComboBox)d.Controls["dataSourceComboBox"];
                 Assert.Equal(6, origenes.Items.Count);
@@ -219,11 +204,11 @@ namespace BelneTra.Tests
         public void Dialogo_CancelarNoDaOrigen()
         {
             string archivo = Path.Combine(dir, "nuevo.cfg");
-            using (Conduce(d => ((Button)d.Controls["cancelButton"]).PerformClick()))
+            using (new Responde<DataConnectionDialog>(d => ((Button)d.Controls["cancelButton"]).PerformClick()))
                 Assert.Null(OrigenDeDatos.FijaOrigenDeDatos(archivo));
             Assert.False(File.Exists(archivo));
             // A missing file opens the dialog too.
-            using (Conduce(d => d.Close()))
+            using (new Responde<DataConnectionDialog>(d => d.Close()))
                 Assert.Null(OrigenDeDatos.ObtenOrigenDeDatos(archivo));
         }
     }

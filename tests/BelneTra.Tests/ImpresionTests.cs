@@ -13,13 +13,12 @@ using Xunit;
 namespace BelneTra.Tests
 {
     /// <summary>
-    /// Pages are drawn on bitmaps (no printer is needed). Each page is read back as the run of
+    /// Pages are printed on bitmaps (no printer is needed). Each page is read back as the run of
     /// colours down the right edge: H header, W white row, O orange row, | a border line.
     /// </summary>
     public class ImpresionTests : IDisposable
     {
         const int Renglones = 150;
-        const BindingFlags Privado = BindingFlags.NonPublic | BindingFlags.Instance;
 
         readonly Form Ventana = new Form();
         readonly SmartGrid Tabla;
@@ -43,45 +42,57 @@ namespace BelneTra.Tests
             Ventana.Dispose();
         }
 
-        static PrintDocument Documento()
+        /// <summary>A document whose pages the GridPrinter draws, as a program using it prints.</summary>
+        static PrintDocument Documento(GridPrinter P)
         {
             PrintDocument D = new PrintDocument();
             D.DefaultPageSettings.Margins = new Margins(40, 40, 40, 40);
+            D.PrintPage += (s, e) => e.HasMorePages = P.DrawDataGridView(e.Graphics);
             return D;
         }
 
-        /// <summary>Draws one page on a bitmap and reads it back; Bordes counts the dark runs along the header.</summary>
-        static string Pagina(Rectangle Area, Func<Graphics, bool> Dibuja, out bool Mas, out int Bordes)
+        /// <summary>
+        /// Prints the document as PrintDocument.Print does, raising its BeginPrint and then PrintPage for each
+        /// page, on bitmaps: Print itself wants an installed printer. Each page is read back by Lee.
+        /// </summary>
+        static List<string> Imprime(PrintDocument D)
         {
-            using (Bitmap B = new Bitmap(Area.Right + 40, Area.Bottom + 40))
-            {
-                using (Graphics g = Graphics.FromImage(B)) Mas = Dibuja(g);
-                StringBuilder S = new StringBuilder();
-                for (int y = Area.Top; y < Area.Bottom; y++)
-                {
-                    int C = B.GetPixel(Area.Right - 3, y).ToArgb();
-                    char L = C == Color.LightGray.ToArgb() ? 'H' : C == Color.White.ToArgb() ? 'W' : C == Color.Orange.ToArgb() ? 'O' : C == 0 ? ' ' : '|';
-                    if (S.Length == 0 || S[S.Length - 1] != L) S.Append(L);
-                }
-                Func<int, bool> Negro = x => B.GetPixel(x, Area.Top + 1).ToArgb() == Color.Black.ToArgb();
-                Bordes = 0;
-                for (int x = Area.Left - 3; x < Area.Right + 3; x++)
-                    if (Negro(x) && !Negro(x - 1)) Bordes++;
-                return S.ToString().Trim();
-            }
-        }
-
-        static List<string> Paginas(Rectangle Area, Func<Graphics, bool> Dibuja)
-        {
+            const BindingFlags Protegido = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(PrintDocument).GetMethod("OnBeginPrint", Protegido).Invoke(D, new object[] { new PrintEventArgs() });
+            Rectangle Area = D.DefaultPageSettings.Bounds;
             List<string> L = new List<string>();
             bool Mas = true;
-            int Bordes;
             while (Mas && L.Count < 50)
-            {
-                L.Add(Pagina(Area, Dibuja, out Mas, out Bordes));
-                Assert.Equal(3, Bordes);
-            }
+                using (Bitmap B = new Bitmap(Area.Right + 40, Area.Bottom + 40))
+                {
+                    using (Graphics g = Graphics.FromImage(B))
+                    {
+                        PrintPageEventArgs e = new PrintPageEventArgs(g, Area, Area, D.DefaultPageSettings);
+                        typeof(PrintDocument).GetMethod("OnPrintPage", Protegido).Invoke(D, new object[] { e });
+                        Mas = e.HasMorePages;
+                    }
+                    int Bordes;
+                    L.Add(Lee(B, Area, out Bordes));
+                    Assert.Equal(3, Bordes);
+                }
             return L;
+        }
+
+        /// <summary>Reads a printed page back; Bordes counts the dark runs along the header.</summary>
+        static string Lee(Bitmap B, Rectangle Area, out int Bordes)
+        {
+            StringBuilder S = new StringBuilder();
+            for (int y = Area.Top; y < Area.Bottom; y++)
+            {
+                int C = B.GetPixel(Area.Right - 3, y).ToArgb();
+                char L = C == Color.LightGray.ToArgb() ? 'H' : C == Color.White.ToArgb() ? 'W' : C == Color.Orange.ToArgb() ? 'O' : C == 0 ? ' ' : '|';
+                if (S.Length == 0 || S[S.Length - 1] != L) S.Append(L);
+            }
+            Func<int, bool> Negro = x => B.GetPixel(x, Area.Top + 1).ToArgb() == Color.Black.ToArgb();
+            Bordes = 0;
+            for (int x = Area.Left - 3; x < Area.Right + 3; x++)
+                if (Negro(x) && !Negro(x - 1)) Bordes++;
+            return S.ToString().Trim();
         }
 
         static int Filas(IEnumerable<string> Paginas)
@@ -92,19 +103,12 @@ namespace BelneTra.Tests
         [Fact]
         public void PrintPageDibujaTodasLasPaginasConTitulosYColorDeRegla()
         {
-            PrintDocument PDoc = (PrintDocument)typeof(SmartGrid).GetField("PDoc", Privado).GetValue(Tabla);
+            PrintDocument PDoc = (PrintDocument)typeof(SmartGrid).GetField("PDoc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Tabla);
             PDoc.DefaultPageSettings.Margins = new Margins(40, 40, 40, 40);
             Tabla.Printer.InitializeForPrint(Tabla.Grid, PDoc);
             Tabla.Printer.SetFormatColors(Colores);
-            MethodInfo PrintPage = typeof(SmartGrid).GetMethod("PDoc_PrintPage", Privado);
-            Rectangle Area = PDoc.DefaultPageSettings.Bounds;
 
-            List<string> L = Paginas(Area, g =>
-            {
-                PrintPageEventArgs e = new PrintPageEventArgs(g, Area, Area, PDoc.DefaultPageSettings);
-                PrintPage.Invoke(Tabla, new object[] { PDoc, e });
-                return e.HasMorePages;
-            });
+            List<string> L = Imprime(PDoc);
             Assert.InRange(L.Count, 2, 10);
             Assert.All(L, p => Assert.StartsWith("|H|W", p));
             Assert.StartsWith("|H|W|O|W|", L[0]);
@@ -118,22 +122,17 @@ namespace BelneTra.Tests
         public void CadaImpresionEmpiezaEnElPrimerRenglon()
         {
             GridPrinter P = new GridPrinter();
-            PrintDocument D = Documento();
-            Rectangle Area = D.DefaultPageSettings.Bounds;
+            PrintDocument D = Documento(P);
             P.InitializeForPrint(Tabla.Grid, D);
             P.SetFormatColors(Colores);
-            bool Mas;
-            int Bordes;
-            string Primera = Pagina(Area, P.DrawDataGridView, out Mas, out Bordes);
-            Assert.True(Mas);
-
-            // Printing the same document again (as the preview's print button does) starts over.
-            typeof(PrintDocument).GetMethod("OnBeginPrint", Privado).Invoke(D, new object[] { new PrintEventArgs() });
-            Assert.Equal(Primera, Pagina(Area, P.DrawDataGridView, out Mas, out Bordes));
+            List<string> Primera = Imprime(D);
+            // Printing the same document again (the preview, then the printer) starts over.
+            Assert.Equal(Primera, Imprime(D));
 
             // A new document starts at the first row and forgets the colours.
-            P.InitializeForPrint(Tabla.Grid, Documento());
-            List<string> L = Paginas(Area, P.DrawDataGridView);
+            D = Documento(P);
+            P.InitializeForPrint(Tabla.Grid, D);
+            List<string> L = Imprime(D);
             Assert.Equal(Renglones, Filas(L));
             Assert.DoesNotContain(L, p => p.Contains("O"));
         }

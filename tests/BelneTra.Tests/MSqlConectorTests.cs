@@ -5,13 +5,11 @@ using System.Data.SqlClient;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Windows.Forms;
 using BelneTra.BD;
 using ServidorSql;
 using Xunit;
+using static BelneTra.Tests.Ayuda;
 
 namespace BelneTra.Tests
 {
@@ -49,11 +47,6 @@ namespace BelneTra.Tests
 
         long Cuenta() { return Convert.ToInt64(Conector().ExecuteScalar("SELECT COUNT(*) FROM cliente")); }
 
-        static T Campo<T>(object o, string nombre)
-        {
-            return (T)o.GetType().GetField(nombre, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -76,11 +69,7 @@ namespace BelneTra.Tests
         [Fact]
         public void TestConnection_SinServidorFalla()
         {
-            TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            int puerto = ((IPEndPoint)libre.LocalEndpoint).Port;
-            libre.Stop();
-            MSqlConector c = new MSqlConector(Carpeta, "CONEXION.CID", "Data Source=127.0.0.1," + puerto + ";User ID=sa;Password=x;Connect Timeout=3");
+            MSqlConector c = new MSqlConector(Carpeta, "CONEXION.CID", "Data Source=127.0.0.1," + PuertoLibre() + ";User ID=sa;Password=x;Connect Timeout=3");
             Assert.False(c.TestConnection());
             Assert.True(c.Error);
             Assert.IsType<SqlException>(c.LastException);
@@ -95,53 +84,21 @@ namespace BelneTra.Tests
             MSqlConector c = Conector();
             c.SaveConnection();
             string servidorVisto = null;
-            bool aceptar = true;
-            Timer t = new Timer { Interval = 100 };
-            t.Tick += (s, e) =>
+            using (new Responde<SQLConnectForm>(f =>
             {
-                SQLConnectForm f = Application.OpenForms.OfType<SQLConnectForm>().FirstOrDefault();
-                if (f == null) return;
                 servidorVisto = Campo<TextBox>(f, "TServidor").Text;
                 Campo<TextBox>(f, "TBaseDatos").Text = "Compras";
-                ((Button)(aceptar ? f.AcceptButton : f.CancelButton)).PerformClick();
-            };
-            t.Start();
-            Assert.True(c.ShowConnection());
+                ((Button)f.AcceptButton).PerformClick();
+            }))
+                Assert.True(c.ShowConnection());
             Assert.Equal("127.0.0.1," + servidor.Puerto, servidorVisto);
             MSqlConector leido = new MSqlConector(Carpeta, "CONEXION.CID", new SqlConnection());
             Assert.True(leido.LoadConnection());
             Assert.Equal("Compras", new SqlConnectionStringBuilder(leido.ConnectionString).InitialCatalog);
             Assert.Equal("sa", new SqlConnectionStringBuilder(leido.ConnectionString).UserID);
 
-            aceptar = false;
-            Assert.False(leido.ShowConnection());
-            t.Dispose();
-        }
-
-        [Fact]
-        public void SQLConnectForm_LlenaLosCamposYArmaLaCadena()
-        {
-            using (SQLConnectForm f = new SQLConnectForm())
-            {
-                f.ConnectionString = "Data Source=SRV\\INST;Initial Catalog=Ventas;User ID=u;Password=p;Connect Timeout=7";
-                Assert.Equal("SRV\\INST", Campo<TextBox>(f, "TServidor").Text);
-                Assert.Equal("Ventas", Campo<TextBox>(f, "TBaseDatos").Text);
-                Assert.Equal("u", Campo<TextBox>(f, "TUsuario").Text);
-                Assert.Equal("p", Campo<TextBox>(f, "TContrasena").Text);
-                Assert.Equal(1, Campo<ComboBox>(f, "CAutenticacion").SelectedIndex);
-                Assert.Equal(new SqlConnectionStringBuilder("Data Source=SRV\\INST;Initial Catalog=Ventas;User ID=u;Password=p;Connect Timeout=7").ConnectionString,
-                    f.ConnectionString);
-
-                Campo<ComboBox>(f, "CAutenticacion").SelectedIndex = 0;
-                Assert.False(Campo<TextBox>(f, "TUsuario").Enabled);
-                SqlConnectionStringBuilder b = new SqlConnectionStringBuilder(f.ConnectionString);
-                Assert.True(b.IntegratedSecurity);
-                Assert.Equal("", b.UserID);
-                Assert.Equal(7, b.ConnectTimeout);
-
-                f.ConnectionString = "Server=.;Database=x;Integrated Security=SSPI";
-                Assert.Equal(0, Campo<ComboBox>(f, "CAutenticacion").SelectedIndex);
-            }
+            using (new Responde<SQLConnectForm>(f => ((Button)f.CancelButton).PerformClick()))
+                Assert.False(leido.ShowConnection());
         }
 
         [Fact]

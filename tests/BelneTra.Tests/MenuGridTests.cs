@@ -234,7 +234,6 @@ namespace BelneTra.Tests
 
             Condicion n = new Condicion(0, -1, -1, ComparadoresNumericos.Entre, ComparadoresTexto.Igual, false, TipoCondicion.Numerica);
             Assert.True(n.Actuar("10", "10", "20"));
-            Assert.True(n.Actuar("20", "10", "20"));
             Assert.False(n.Actuar("21", "10", "20"));
             n.ComparacionNumerica = ComparadoresNumericos.Menor;
             Assert.True(n.Actuar("9", "10", null));

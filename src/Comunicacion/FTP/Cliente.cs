@@ -69,7 +69,7 @@ namespace BelneTra.Comunicacion.FTP
         /// </summary>
         private FtpWebRequest CreaSolicitud(string Archivo, string Metodo)
         {
-            string Ruta = (_ruta ?? "").Trim('/');
+            string Ruta = _ruta != null ? _ruta.Trim('/') : "";
             if (Ruta.Length > 0)
                 Ruta += "/";
             FtpWebRequest Solicitud = (FtpWebRequest)WebRequest.Create(String.Format("ftp://{0}:{1}/{2}{3}", _servidor, _puerto, Ruta, Archivo));

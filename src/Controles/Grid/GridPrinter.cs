@@ -72,8 +72,8 @@ namespace BelneTra.Controles.Grid
                 }
             float Escala = Ancho > 0 ? Area.Width / Ancho : 1;
 
-            Font Letra = Data.DefaultCellStyle.Font ?? Data.Font;
-            Font LetraTitulos = Data.ColumnHeadersDefaultCellStyle.Font ?? Letra;
+            Font Letra = Data.DefaultCellStyle.Font != null ? Data.DefaultCellStyle.Font : Data.Font;
+            Font LetraTitulos = Data.ColumnHeadersDefaultCellStyle.Font != null ? Data.ColumnHeadersDefaultCellStyle.Font : Letra;
             float Alto = Letra.GetHeight(g) + 6;
             StringFormat Formato = new StringFormat(StringFormatFlags.NoWrap);
             Formato.LineAlignment = StringAlignment.Center;

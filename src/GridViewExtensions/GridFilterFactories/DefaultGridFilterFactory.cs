@@ -12,6 +12,11 @@ namespace BelneTra.Controles.Grid.GridViewExtensions.GridFilterFactories
     public class DefaultGridFilterFactory : IGridFilterFactory
     {
         private Type _defaultGridFilterType = typeof(TextGridFilter);
+        private bool _createDistinctGridFilters;
+        private bool _defaultShowDateInBetweenOperator;
+        private bool _defaultShowNumericInBetweenOperator;
+        private bool _handleEnumerationTypes;
+        private int _maximumDistinctValues;
 
         /// <summary>
         /// An IGridFilter type with a constructor without parameters.
@@ -23,11 +28,31 @@ namespace BelneTra.Controles.Grid.GridViewExtensions.GridFilterFactories
         }
 
         // Settings kept for the designer; the filters made here don't use them.
-        public bool CreateDistinctGridFilters { get; set; }
-        public bool DefaultShowDateInBetweenOperator { get; set; }
-        public bool DefaultShowNumericInBetweenOperator { get; set; }
-        public bool HandleEnumerationTypes { get; set; }
-        public int MaximumDistinctValues { get; set; }
+        public bool CreateDistinctGridFilters
+        {
+            get { return _createDistinctGridFilters; }
+            set { _createDistinctGridFilters = value; }
+        }
+        public bool DefaultShowDateInBetweenOperator
+        {
+            get { return _defaultShowDateInBetweenOperator; }
+            set { _defaultShowDateInBetweenOperator = value; }
+        }
+        public bool DefaultShowNumericInBetweenOperator
+        {
+            get { return _defaultShowNumericInBetweenOperator; }
+            set { _defaultShowNumericInBetweenOperator = value; }
+        }
+        public bool HandleEnumerationTypes
+        {
+            get { return _handleEnumerationTypes; }
+            set { _handleEnumerationTypes = value; }
+        }
+        public int MaximumDistinctValues
+        {
+            get { return _maximumDistinctValues; }
+            set { _maximumDistinctValues = value; }
+        }
 
         public IGridFilter CreateGridFilter(DataGridViewColumn column)
         {
