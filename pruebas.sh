@@ -4,7 +4,7 @@
 set -u
 cd "$(dirname "$0")"
 SUDO=""; [ "$(id -u)" = 0 ] || SUDO=sudo
-PAQUETES="mono-devel libgdiplus xvfb xauth libsqlite3-0 unixodbc libsqliteodbc python3-pyftpdlib python3-aiosmtpd"
+PAQUETES="mono-devel libgdiplus xvfb xauth libsqlite3-0 unixodbc libsqliteodbc python3-pyftpdlib python3-aiosmtpd tzdata"
 if ! dpkg -s $PAQUETES >/dev/null 2>&1; then
     $SUDO apt-get update -q && DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -q $PAQUETES || exit 1
 fi
