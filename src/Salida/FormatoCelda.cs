@@ -92,6 +92,9 @@ namespace BelneTra.Salida
                 Result += "bgcolor=\"" + ColorFondo + "\" ";
             }
 
+            if (ColorBorde != "")
+                Result += "bordercolor=\"" + ColorBorde + "\" ";
+
             if (Negritas)
             {
                 // The style attribute opens here and is closed only by the color step below, so
