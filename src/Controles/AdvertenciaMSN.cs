@@ -258,6 +258,8 @@ namespace BelneTra.Controles
             {
                 components.Dispose();
             }
+            // The timer is not in components: it is stopped and released here with the banner.
+            if (disposing) Cronos.Dispose();
             base.Dispose(disposing);
         }
 

@@ -71,8 +71,9 @@ namespace BelneTra.Controles
                 if (value != null)
                 {
                     // Guarantees a trailing backslash so that Path + FileName forms a full path.
-                    // For example, "C:\Datos" becomes "C:\Datos\".
-                    if (value.EndsWith("\\"))
+                    // For example, "C:\Datos" becomes "C:\Datos\"; an empty path stays empty, so
+                    // the file is looked for in the working folder.
+                    if (value == "" || value.EndsWith("\\"))
                         this._Path = value;
                     else
                         _Path = value + "\\";

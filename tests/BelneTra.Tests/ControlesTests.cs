@@ -72,11 +72,48 @@ namespace BelneTra.Tests
         }
 
         [Fact]
+        public void NicePrinter_UnaFallaSeAvisaYSinPlantillaNoSeImprime()
+        {
+            string plantilla = Path.Combine(Dir, "falla.lbl");
+            File.WriteAllText(plantilla, "Codigo\n");
+            // The print log is a folder, so the first print fails
+            Directory.CreateDirectory(plantilla + ".impresiones.txt");
+            List<NiceEtiqueta> lista = new List<NiceEtiqueta> { Etiqueta(plantilla, new[] { "Codigo" }, new[] { "A1" }) };
+            string aviso = null;
+            using (NicePrinter np = new NicePrinter(lista, false))
+            {
+                np.Show();
+                Application.DoEvents();
+                Button enviar = Campo<Button>(np, "Send_Labels");
+                using (new Responde<Form>(f => aviso = f.Text))
+                {
+                    enviar.PerformClick();
+                    Assert.False(enviar.Enabled);
+                    Espera(() => aviso != null, 10000);
+                }
+                Assert.Equal("Error de Impresion", aviso);
+                Assert.True(enviar.Enabled);
+                np.Close();
+                // With no preview file the template and the engine are released too
+                Assert.Null(Campo<object>(np, "LabelIntf"));
+                Assert.Null(Campo<object>(np, "Nice"));
+            }
+
+            lista[0] = Etiqueta("", new[] { "Codigo" }, new[] { "A1" });
+            using (NicePrinter np = new NicePrinter(lista))
+            {
+                np.Show();
+                Application.DoEvents();
+                Assert.False(Campo<Button>(np, "Send_Labels").Enabled);
+            }
+        }
+
+        [Fact]
         public void AdvertenciaMSN_MuestraCadaTipoYSeCierraSola()
         {
+            AdvertenciaMSN aviso = new AdvertenciaMSN();
             using (Form f = new Form())
             {
-                AdvertenciaMSN aviso = new AdvertenciaMSN();
                 f.Controls.Add(aviso);
                 f.Show();
                 Assert.False(aviso.Visible);
@@ -104,7 +141,12 @@ namespace BelneTra.Tests
                 Espera(() => !aviso.Visible, 5000);
                 Assert.False(aviso.Visible);
                 Assert.False(Campo<Timer>(aviso, "Cronos").Enabled);
+
+                // With AutoClose 0 the timer runs until the banner goes with its form.
+                aviso.AutoClose = 0;
+                aviso.Show();
             }
+            Assert.False(Campo<Timer>(aviso, "Cronos").Enabled);
         }
 
         [Fact]
@@ -212,6 +254,12 @@ namespace BelneTra.Tests
             Assert.Equal("localhost", q.GetValue("Servidor"));
             Assert.Equal("A|B", q.GetValue("Filtro"));
             Assert.Equal("ana", q.GetValue(1));
+
+            // An empty path is the working folder
+            Propiedades r = new Propiedades { Path = "", FileName = "conf-" + Path.GetFileName(Dir) + ".txt", Crypted = cifrado };
+            r.SaveData();
+            Assert.True(File.Exists(r.FileName));
+            File.Delete(r.FileName);
         }
 
         [Fact]

@@ -159,6 +159,10 @@ namespace BelneTra.Tests
         {
             string[] Lineas = File.ReadAllLines(Exporta(".csv"));
             Assert.Equal(new[] { "Nombre,Cantidad,Fecha,Nota", "Ana,5," + F1 + ",\"uno, dos\"", "Luis <b>&,12," + F2 + ",", "Eva,7," + F1 + ",tres" }, Lineas);
+
+            // An export that fails says so
+            using (Exporter X = new Exporter(Tabla.Grid, Path.Combine(Carpeta, "no", "tabla.csv")))
+                Assert.Equal(DialogResult.Abort, X.ShowDialog());
         }
 
         [Fact]

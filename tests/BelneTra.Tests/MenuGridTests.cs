@@ -262,6 +262,7 @@ namespace BelneTra.Tests
             Sg.BotonEliminar.Visible = true;
             ContextMenuStrip propio = new ContextMenuStrip();
             Sg.ContextMenuStrip = propio;
+            ClickEnEncabezado(Sg, 1).Close();
             ContextMenuStrip menu = ClickEnEncabezado(Sg, 2);
             Assert.True(menu.Visible);
             Assert.Null(Sg.ContextMenuStrip);

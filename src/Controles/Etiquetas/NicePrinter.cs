@@ -331,6 +331,7 @@ namespace BelneTra.Controles.Etiquetas
                 if (Preview.Image != null)
                 {
                     Preview.Image.Dispose();
+                    Preview.Image = null;
                 }
                 if (System.IO.File.Exists(PreviewFileName)) System.IO.File.Delete(PreviewFileName);
                 // The last four characters are replaced. For example, "C:\Etq\caja.lbl" becomes
@@ -381,7 +382,8 @@ namespace BelneTra.Controles.Etiquetas
                 return;
             }
             CloseLabel();
-            // When the file name is empty, no template is opened and LabelIntf stays null.
+            // When the file name is empty, no template is opened, LabelIntf stays null and there
+            // is nothing to print.
             if (Labels[0].NiceFile != "")
             {
                 LabelFileName = Labels[0].NiceFile;
@@ -390,6 +392,7 @@ namespace BelneTra.Controles.Etiquetas
                 OpenLabel(LabelFileName);
                 this.Cursor = Cursors.Default;
             }
+            else Send_Labels.Enabled = false;
         }
         /// <summary>
         /// Desconecta la instancia de etiquetas
@@ -412,6 +415,8 @@ namespace BelneTra.Controles.Etiquetas
         {
             Printers.Enabled = false;
             No_Copias.Enabled = false;
+            // A second click while the batch prints would start the busy worker again.
+            Send_Labels.Enabled = false;
             // Each unit of work is one printed copy. For example, 3 copies × 4 labels = 12 calls
             // to Print.
             TotalAcciones = (int) No_Copias.Value * (int)No_Etiquetas.Value;
@@ -488,9 +493,11 @@ namespace BelneTra.Controles.Etiquetas
         }
         private void BGWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            // The completion message is shown only when no one subscribes to OnFinishLabels.
-            // Otherwise that subscriber handles completion.
-            if(OnFinishLabels==null)MessageBox.Show("Se Terminaron de Enviar las Impresiones", "Termino de Impresion", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            // A print that failed stops the batch and is reported. Otherwise the completion message
+            // is shown only when no one subscribes to OnFinishLabels, who handles completion then.
+            Send_Labels.Enabled = true;
+            if (e.Error != null) MessageBox.Show(e.Error.Message, "Error de Impresion", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            else if(OnFinishLabels==null)MessageBox.Show("Se Terminaron de Enviar las Impresiones", "Termino de Impresion", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
         #endregion
 
@@ -529,13 +536,12 @@ namespace BelneTra.Controles.Etiquetas
         }
         private void NicePrinter_FormClosed(object sender, FormClosedEventArgs e)
         {
-            // Cleanup of the template, the label engine and the bitmap runs only when a preview
-            // file exists.
+            // The template and the label engine are always released; the bitmap only when a
+            // preview file exists.
+            CloseLabel();
+            Disconnect();
             if (File.Exists(PreviewFileName))
             {
-                CloseLabel();
-                Disconnect();
-
                 try
                 {
                     // The image is disposed first to release its lock on the file before the

@@ -457,7 +457,6 @@ namespace BelneTra.Controles.Grid
             }
             else if (Archivo.EndsWith(".csv", true, null))
             {
-                // If cancelled, the method returns before Close, so the writer stays open.
                 System.IO.StreamWriter Escritura = new System.IO.StreamWriter(Archivo);
                 String Renglon = "";
                 Columnas = Data.Columns.Count;
@@ -501,6 +500,7 @@ namespace BelneTra.Controles.Grid
                         if (BGW_1.CancellationPending)
                         {
                             e.Cancel = true;
+                            Escritura.Close();
                             return -1;
                         }
                     }
@@ -549,6 +549,7 @@ namespace BelneTra.Controles.Grid
                         if (BGW_1.CancellationPending)
                         {
                             e.Cancel = true;
+                            Escritura.Close();
                             return -1;
                         }
                     }
@@ -561,13 +562,12 @@ namespace BelneTra.Controles.Grid
         }
 
         /// <summary>
-        /// Only commas cause quoting. Quotes inside the value are not doubled, and a value with a
-        /// line break is not quoted.
+        /// A comma, a quote or a line break causes quoting, and quotes inside the value are doubled.
         /// </summary>
         private String ValidCSVCell(String CellText)
         {
-            if (CellText.Contains(","))
-                return String.Format("\"{0}\"", CellText);
+            if (CellText.Contains(",") || CellText.Contains("\"") || CellText.Contains("\n") || CellText.Contains("\r"))
+                return String.Format("\"{0}\"", CellText.Replace("\"", "\"\""));
             else
                 return CellText;
         }
@@ -579,12 +579,15 @@ namespace BelneTra.Controles.Grid
         }
 
         /// <summary>
-        /// Closes the modal form; the caller finds out about a cancel through DialogResult.Cancel.
+        /// Closes the modal form; the caller finds out about a cancel through DialogResult.Cancel,
+        /// and about an export that failed through DialogResult.Abort.
         /// </summary>
         private void BGW_1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             if (e.Cancelled)
                 DialogResult = DialogResult.Cancel;
+            else if (e.Error != null)
+                DialogResult = DialogResult.Abort;
             else
                 DialogResult = DialogResult.OK;
         }

@@ -541,8 +541,8 @@ namespace BelneTra.Controles.Grid {
                 if (e.RowIndex == -1 && e.ColumnIndex > -1) {
                     // The control's own ContextMenuStrip is set aside so it does not open on top
                     // of the header menu. It is put back on the next right click outside the
-                    // column headers.
-                    AuxContextMenu = ContextMenuStrip;
+                    // column headers; a second header click keeps the one already set aside.
+                    if (ContextMenuStrip != null) AuxContextMenu = ContextMenuStrip;
                     ContextMenuStrip = null;
                     // ClickedPosition becomes the count of visible columns up to and including the
                     // clicked one, minus one. With column 0 hidden and columns 1 and 2 visible, a
