@@ -280,7 +280,7 @@ namespace BelneTra
         /// <returns>String en formato ANSI</returns>
         public static string FechaToANSI(DateTime Fecha)
         {
-            return Fecha.ToString("yyyyMMdd HH:mm:ss");
+            return Fecha.ToString("yyyyMMdd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
         #endregion
 

@@ -5,12 +5,11 @@ namespace BelneTra.BD
     public class ConnectionFactory
     {
         /// <summary>
-        /// The field is static and shared, so concurrent calls can overwrite each other's
-        /// connection before it is returned.
+        /// Each call keeps its connection in its own variable, so concurrent calls each get theirs.
         /// </summary>
-        static DbConnection conn;
         public static DbConnection CreaConexion(OrigenDeDatos dataSource)
         {
+            DbConnection conn;
             try
             {
                 // Returns null instead of throwing when the source, its provider or its connection

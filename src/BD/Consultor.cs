@@ -374,7 +374,10 @@ namespace BelneTra.BD
         if (AutoTransaccionar) Cmd.Transaction = new Transaccion(Conx).ObtenTransaccion();
         Cmd.CommandText = sql;
         Ejecutando = true;
-        Reader = Cmd.ExecuteReader();
+        // The rows are read into memory first, because the transaction is committed here.
+        System.Data.DataTable Tabla = new System.Data.DataTable();
+        using (DbDataReader Lector = Cmd.ExecuteReader()) Tabla.Load(Lector);
+        Reader = Tabla.CreateDataReader();
         if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
 
       }
@@ -446,7 +449,10 @@ namespace BelneTra.BD
         //Parametros
         foreach (Parametro p in Parametros) AddParameter(Cmd, p);
         Ejecutando = true;
-        Reader = Cmd.ExecuteReader();
+        // The rows are read into memory first, because the transaction is committed here.
+        System.Data.DataTable Tabla = new System.Data.DataTable();
+        using (DbDataReader Lector = Cmd.ExecuteReader()) Tabla.Load(Lector);
+        Reader = Tabla.CreateDataReader();
         if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
       }
       catch (Exception Error)
@@ -976,9 +982,9 @@ namespace BelneTra.BD
     public static string FechaToANSI(System.DateTime Fecha)
     {
       // Produces year, month and day with no separators, then a 24-hour time; for example,
-      // midnight on 2000-01-01 gives "20000101 00:00:00". In a custom format string ':' is the
-      // current culture's time separator, and no culture is passed here.
-      return Fecha.ToString("yyyyMMdd HH:mm:ss");
+      // midnight on 2000-01-01 gives "20000101 00:00:00". The invariant culture keeps ':' and the
+      // Gregorian calendar whatever the current culture is.
+      return Fecha.ToString("yyyyMMdd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
     }
     #endregion
 

@@ -161,8 +161,9 @@ namespace BelneTra.BD
         /// <param name="MyTraza">Traza con la informacion de la aplicacion</param>
         private void ObtenTrazaDeEjecucion(StackTrace MyTraza)
         {
-            // Walks the frames until it has seen one without a file name, then stops at the next
-            // frame that has one. If no such frame exists, sf ends as the last frame examined.
+            // Walks the frames until it has seen one of this class, then stops at the next frame
+            // of another class that has a file name. If no such frame exists, sf ends as the last
+            // frame examined.
             int frames = MyTraza.FrameCount;
             int count = 0;
             StackFrame sf = null;
@@ -172,14 +173,14 @@ namespace BelneTra.BD
                 sf = MyTraza.GetFrame(i);
                 if (count > 0)
                 {
-                    if (sf.GetFileName() != null)
+                    if (sf.GetMethod().DeclaringType != typeof(EventListener) && sf.GetFileName() != null)
                     {
                         //En este punto sf es el frame donde fue llamada la excepcion
                         break;
                     }
                 }
                 else
-                    if (sf.GetFileName() == null)
+                    if (sf.GetMethod().DeclaringType == typeof(EventListener))
                     {
                         // En este punto de la pila de traza estan los frames del valor devuelto
                         // por la funcion que arroja la excepcion

@@ -1269,7 +1269,7 @@ namespace BelneTra.BD
 
         public static string FechaToANSI(DateTime Fecha)
         {
-            return Fecha.ToString("yyyyMMdd HH:mm:ss");
+            return Fecha.ToString("yyyyMMdd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static string NowToANSI(DateTime Fecha)
@@ -1317,6 +1317,7 @@ namespace BelneTra.BD
 
             fs.Read(data, 0, (int)fs.Length);
             fs.Close();
+            System.IO.File.Delete(tmp_file);
 
             return data;
 
@@ -1331,7 +1332,10 @@ namespace BelneTra.BD
                 System.Drawing.Image newImage; 
                 newImage = Image.FromFile(FileName);                
                 String archivo = System.IO.Path.GetFileName (FileName);
-                return Image2Bytes(newImage);
+                byte[] datos = Image2Bytes(newImage);
+                // Image.FromFile keeps the file locked until the image is disposed.
+                newImage.Dispose();
+                return datos;
             }
             else
                 return null;

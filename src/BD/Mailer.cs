@@ -41,8 +41,10 @@ namespace BelneTra.BD
                 if (!String.IsNullOrEmpty(ConCopiaOculta))
                             msg.Bcc.Add(ConCopiaOculta);
                 SmtpClient Cliente = new SmtpClient(SMTP, Puerto);
-                // The sender address doubles as the SMTP user name.
+                // The sender address doubles as the SMTP user name; STARTTLS keeps the password
+                // off the wire in clear text.
                 Cliente.Credentials = new NetworkCredential(De, Contrasena);
+                Cliente.EnableSsl = true;
                 try
                 {
                     Cliente.Send(msg);
@@ -51,6 +53,10 @@ namespace BelneTra.BD
                 {
                     // Rethrowing with "throw ex" resets the exception's stack trace to this line.
                     throw ex;
+                }
+                finally
+                {
+                    Cliente.Dispose();
                 }
             
             }    
@@ -79,6 +85,7 @@ namespace BelneTra.BD
                     msg.Bcc.Add(Data.ConCopiaOculta);
                 SmtpClient Cliente = new SmtpClient(SMTP, Puerto);
                 Cliente.Credentials = new NetworkCredential(Data.De, Contrasena);
+                Cliente.EnableSsl = true;
                 try
                 {
                     Cliente.Send(msg);
@@ -86,6 +93,10 @@ namespace BelneTra.BD
                 catch (Exception ex)
                 {
                     throw ex;
+                }
+                finally
+                {
+                    Cliente.Dispose();
                 }
 
             }
@@ -112,6 +123,7 @@ namespace BelneTra.BD
                     msg.Bcc.Add(Data.ConCopiaOculta);
                 SmtpClient Cliente = new SmtpClient(Cred.Smtp, Cred.Puerto);
                 Cliente.Credentials = new NetworkCredential(Data.De, Cred.Contrasena);
+                Cliente.EnableSsl = true;
                 try
                 {
                     Cliente.Send(msg);
@@ -119,6 +131,10 @@ namespace BelneTra.BD
                 catch (Exception ex)
                 {
                     throw ex;
+                }
+                finally
+                {
+                    Cliente.Dispose();
                 }
 
             }

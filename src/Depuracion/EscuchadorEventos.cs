@@ -298,9 +298,9 @@ namespace BelneTra.Depuracion
             // Toma varios eventos posteriores hasta que encuentre un evento donde el nombre de arhcivo sea diferente al declarado
             // como EscuchadorEventos, tipico de haber una excepcion no capturada en un evento gui.
             int trazaTotal = MyTraza.FrameCount;
-            // Walks the frames, skipping until the first one without file information, then takes
-            // the next one that has it. For example, frames [A.cs, B.cs, none, none, Program.cs]
-            // give Program.cs. If no frame qualifies, the last frame examined is used.
+            // Walks the frames, skipping until the first one of this class, then takes the next one
+            // of another class that has file information. For example, frames [EscuchadorEventos.cs,
+            // none, Program.cs] give Program.cs. If no frame qualifies, the last frame examined is used.
             int trazaEventos = 0;
             StackFrame Atrapado = null;
             for (int indTraza = 0; indTraza < trazaTotal; indTraza++)
@@ -308,11 +308,11 @@ namespace BelneTra.Depuracion
                 Atrapado = MyTraza.GetFrame(indTraza);
                 if (trazaEventos > 0)
                 {
-                    if(Atrapado.GetFileName() != null)
+                    if(Atrapado.GetMethod().DeclaringType != typeof(EscuchadorEventos) && Atrapado.GetFileName() != null)
                         break;
                     continue;
                 }
-                else if (Atrapado.GetFileName() == null)
+                else if (Atrapado.GetMethod().DeclaringType == typeof(EscuchadorEventos))
                 {
                     trazaEventos++;
                     continue;

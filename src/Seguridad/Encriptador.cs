@@ -121,7 +121,9 @@ namespace BelneTra.Seguridad
 			CryptoStream CryptStream = new CryptoStream(MemStream, Decryptor, CryptoStreamMode.Read);
 
 			byte[] PlainTextBytes = new byte[CipherTextBytes.Length];
-			int ByteCount = CryptStream.Read(PlainTextBytes, 0, PlainTextBytes.Length);
+			// Read may hand back the text in parts, so it is read until the stream ends.
+			int ByteCount = 0, Leidos;
+			while((Leidos = CryptStream.Read(PlainTextBytes, ByteCount, PlainTextBytes.Length - ByteCount)) > 0) ByteCount += Leidos;
 
 			MemStream.Close();
 			CryptStream.Close();
@@ -188,7 +190,7 @@ namespace BelneTra.Seguridad
 					break;
 				case Algoritmo.Triple_Des:
 					Tri_DESCryptoService = new TripleDESCryptoServiceProvider();
-					Key = ValidateByteArraySize(LlaveEncriptacion, KeySize_Ins / 8);
+					Key = ValidateByteArraySize(LlaveEncriptacion, Math.Min(KeySize_Ins, 192) / 8);
 					CryptoStream = new CryptoStream(newFile, Tri_DESCryptoService.CreateEncryptor(Key, System.Text.Encoding.ASCII.GetBytes(InitVector_Ins)), CryptoStreamMode.Write);
 					break;
 				case Algoritmo.Rijndael:
@@ -198,7 +200,7 @@ namespace BelneTra.Seguridad
 					break;
 				default:
 					Tri_DESCryptoService = new TripleDESCryptoServiceProvider();
-					Key = ValidateByteArraySize(LlaveEncriptacion, KeySize_Ins / 8);
+					Key = ValidateByteArraySize(LlaveEncriptacion, Math.Min(KeySize_Ins, 192) / 8);
 					CryptoStream = new CryptoStream(newFile, Tri_DESCryptoService.CreateEncryptor(Key, System.Text.Encoding.ASCII.GetBytes(InitVector_Ins)), CryptoStreamMode.Write);
 					break;
 			}
@@ -269,7 +271,7 @@ namespace BelneTra.Seguridad
 					break;
 				case Algoritmo.Triple_Des:
 					Tri_DESCryptoService = new TripleDESCryptoServiceProvider();
-					Key = ValidateByteArraySize(LlaveEncriptacion, KeySize_Ins / 8);
+					Key = ValidateByteArraySize(LlaveEncriptacion, Math.Min(KeySize_Ins, 192) / 8);
 					CryptoStream = new CryptoStream(newFile, Tri_DESCryptoService.CreateDecryptor(Key, System.Text.Encoding.ASCII.GetBytes(InitVector_Ins)), CryptoStreamMode.Write);
 					break;
 				case Algoritmo.Rijndael:
@@ -279,7 +281,7 @@ namespace BelneTra.Seguridad
 					break;
 				default:
 					Tri_DESCryptoService = new TripleDESCryptoServiceProvider();
-					Key = ValidateByteArraySize(LlaveEncriptacion, KeySize_Ins / 8);
+					Key = ValidateByteArraySize(LlaveEncriptacion, Math.Min(KeySize_Ins, 192) / 8);
 					CryptoStream = new CryptoStream(newFile, Tri_DESCryptoService.CreateDecryptor(Key, System.Text.Encoding.ASCII.GetBytes(InitVector_Ins)), CryptoStreamMode.Write);
 					break;
 			}
@@ -424,7 +426,9 @@ namespace BelneTra.Seguridad
 			CryptoStream CryptStream = new CryptoStream(MemStream, Decryptor, CryptoStreamMode.Read);
 
 			byte[] PlainTextBytes = new byte[CipherTextBytes.Length];
-			int ByteCount = CryptStream.Read(PlainTextBytes, 0, PlainTextBytes.Length);
+			// Read may hand back the text in parts, so it is read until the stream ends.
+			int ByteCount = 0, Leidos;
+			while((Leidos = CryptStream.Read(PlainTextBytes, ByteCount, PlainTextBytes.Length - ByteCount)) > 0) ByteCount += Leidos;
 
 			MemStream.Close();
 			CryptStream.Close();
@@ -484,7 +488,7 @@ namespace BelneTra.Seguridad
 					break;
 				case Algoritmo.Triple_Des:
 					TDEA = new TripleDESCryptoServiceProvider();
-					Key = ValidateByteArraySize(LlaveEncriptacion, KeySize / 8);
+					Key = ValidateByteArraySize(LlaveEncriptacion, Math.Min(KeySize, 192) / 8);
 					encStream = new CryptoStream(newFile, TDEA.CreateEncryptor(Key, System.Text.Encoding.ASCII.GetBytes(InitVector)), CryptoStreamMode.Write);
 					break;
 				case Algoritmo.Rijndael:
@@ -494,7 +498,7 @@ namespace BelneTra.Seguridad
 					break;
 				default:
 					TDEA = new TripleDESCryptoServiceProvider();
-					Key = ValidateByteArraySize(LlaveEncriptacion, KeySize / 8);
+					Key = ValidateByteArraySize(LlaveEncriptacion, Math.Min(KeySize, 192) / 8);
 					encStream = new CryptoStream(newFile, TDEA.CreateEncryptor(Key, System.Text.Encoding.ASCII.GetBytes(InitVector)), CryptoStreamMode.Write);
 					break;
 			}
@@ -542,7 +546,7 @@ namespace BelneTra.Seguridad
 					break;
 				case Algoritmo.Triple_Des:
 					TDEA = new TripleDESCryptoServiceProvider();
-					Key = ValidateByteArraySize(LlaveEncriptacion, KeySize / 8);
+					Key = ValidateByteArraySize(LlaveEncriptacion, Math.Min(KeySize, 192) / 8);
 					encStream = new CryptoStream(newFile, TDEA.CreateDecryptor(Key, System.Text.Encoding.ASCII.GetBytes(InitVector)), CryptoStreamMode.Write);
 					break;
 				case Algoritmo.Rijndael:
@@ -552,7 +556,7 @@ namespace BelneTra.Seguridad
 					break;
 				default:
 					TDEA = new TripleDESCryptoServiceProvider();
-					Key = ValidateByteArraySize(LlaveEncriptacion, KeySize / 8);
+					Key = ValidateByteArraySize(LlaveEncriptacion, Math.Min(KeySize, 192) / 8);
 					encStream = new CryptoStream(newFile, TDEA.CreateDecryptor(Key, System.Text.Encoding.ASCII.GetBytes(InitVector)), CryptoStreamMode.Write);
 					break;
 			}

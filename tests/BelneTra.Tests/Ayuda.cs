@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.ExceptionServices;
+using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 
 namespace BelneTra.Tests
@@ -25,6 +26,13 @@ namespace BelneTra.Tests
             int puerto = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             return puerto;
+        }
+
+        /// <summary>The local SMTP server's own certificate (a PEM file) is the one this process trusts over TLS.</summary>
+        public static void ConfiaEn(string certificado)
+        {
+            string propio = new X509Certificate2(certificado).GetCertHashString();
+            ServicePointManager.ServerCertificateValidationCallback = (s, c, cadena, errores) => c.GetCertHashString() == propio;
         }
 
         /// <summary>

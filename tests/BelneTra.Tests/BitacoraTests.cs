@@ -18,19 +18,30 @@ using static BelneTra.Tests.Ayuda;
 namespace BelneTra.Tests
 {
     /// <summary>
-    /// Servidores SMTP (python3-aiosmtpd) y FTP (python3-pyftpdlib) en 127.0.0.1 durante las pruebas.
+    /// Servidores SMTP (python3-aiosmtpd, que exige STARTTLS con un certificado propio) y FTP (python3-pyftpdlib)
+    /// en 127.0.0.1 durante las pruebas.
     /// </summary>
     public class ServidoresCorreoFtp : IDisposable
     {
         public readonly int PuertoSmtp = PuertoLibre(), PuertoFtp = PuertoLibre();
         public readonly string Buzon = Path.Combine(Path.GetTempPath(), "buzon_" + Guid.NewGuid().ToString("N"));
         public readonly string CarpetaFtp = Path.Combine(Path.GetTempPath(), "ftp_" + Guid.NewGuid().ToString("N"));
+        public string Certificado { get { return Buzon + ".crt"; } }
         readonly Process Smtp, Ftp;
 
         public ServidoresCorreoFtp()
         {
             Directory.CreateDirectory(CarpetaFtp);
-            Smtp = Inicia("-m aiosmtpd -n -l 127.0.0.1:" + PuertoSmtp + " -c aiosmtpd.handlers.Mailbox " + Buzon, PuertoSmtp);
+            Process.Start("openssl", "req -x509 -newkey rsa:2048 -nodes -days 1 -subj /CN=127.0.0.1 -keyout " + Buzon + ".key -out " + Certificado)
+                .WaitForExit();
+            ConfiaEn(Certificado);
+            // Mono's SmtpClient speaks TLS 1.0 alone after STARTTLS: the server takes it, refuses mail before STARTTLS
+            // and logs in the password "x" alone
+            Smtp = Inicia("-c \"import ssl, sys, signal; from aiosmtpd.controller import Controller; from aiosmtpd.handlers import Mailbox; "
+                + "from aiosmtpd.smtp import AuthResult; c = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER); c.minimum_version = ssl.TLSVersion.TLSv1; "
+                + "c.set_ciphers('DEFAULT:@SECLEVEL=0'); c.load_cert_chain(sys.argv[2], sys.argv[3]); Controller(Mailbox(sys.argv[4]), "
+                + "hostname='127.0.0.1', port=int(sys.argv[1]), tls_context=c, require_starttls=True, authenticator=lambda s, ses, env, mec, "
+                + "datos: AuthResult(success=datos.password == b'x')).start(); signal.pause()\" " + PuertoSmtp + " " + Certificado + " " + Buzon + ".key " + Buzon, PuertoSmtp);
             Ftp = Inicia("-m pyftpdlib -i 127.0.0.1 -p " + PuertoFtp + " -w -u u -P p -d " + CarpetaFtp, PuertoFtp);
         }
 
@@ -71,6 +82,8 @@ namespace BelneTra.Tests
             Smtp.Kill();
             Ftp.Kill();
             Directory.Delete(CarpetaFtp, true);
+            File.Delete(Certificado);
+            File.Delete(Buzon + ".key");
             if (Directory.Exists(Buzon))
                 Directory.Delete(Buzon, true);
         }
@@ -222,7 +235,9 @@ namespace BelneTra.Tests
             escuchador.TerminaEscuchar();
 
             Assert.Empty(Servidores.Adjuntos());
+            // The record names the caller: this file and this method
             Assert.Contains("|disco casi lleno|Warn|", File.ReadAllText(En("APP.BRG")));
+            Assert.Contains("BitacoraTests.cs|Void EventListener_SinErroresNoEnviaNada|", File.ReadAllText(En("APP.BRG")));
             Assert.Empty(Directory.GetFiles(Local, "*.zip"));
         }
 
@@ -260,6 +275,7 @@ namespace BelneTra.Tests
         /// </summary>
         public static int ProgramaConHilo()
         {
+            ConfiaEn(Environment.GetEnvironmentVariable("CERTIFICADO_SMTP"));
             EscuchadorEventos escuchador = new EscuchadorEventos("HILO", "Pruebas", "1.0");
             escuchador.FijaComunicacion("127.0.0.1", int.Parse(Environment.GetEnvironmentVariable("PUERTO_SMTP")), "Errores", "app@prueba.local", "soporte@prueba.local", "", "", "x", "Reporte");
             escuchador.AdministrarExcepciones(false, true);
@@ -288,6 +304,7 @@ namespace BelneTra.Tests
                 { UseShellExecute = false, WorkingDirectory = carpeta, RedirectStandardError = true };
                 programa.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
                 programa.EnvironmentVariables["PUERTO_SMTP"] = Servidores.PuertoSmtp.ToString();
+                programa.EnvironmentVariables["CERTIFICADO_SMTP"] = Servidores.Certificado;
                 // Su error no atrapado va a su salida de errores, que se lee y se deja
                 using (Process p = Process.Start(programa))
                 {

@@ -138,7 +138,10 @@ namespace BelneTra.Tests
             MSqlConector c = Conector();
             Bitmap bmp = new Bitmap(4, 3);
             bmp.SetPixel(2, 1, Color.Red);
+            int temporales = Directory.GetFiles(Path.GetTempPath(), "tmp*.tmp").Length;
             c.AddStreamParameter("@foto", new MemoryStream(MSqlConector.Image2Bytes(bmp)));
+            // The conversion leaves no temporary file behind
+            Assert.Equal(temporales, Directory.GetFiles(Path.GetTempPath(), "tmp*.tmp").Length);
             Assert.Equal(1, c.ExecuteNonQuery("UPDATE cliente SET foto = @foto WHERE id = 1"));
             c.Reset();
 
@@ -166,6 +169,13 @@ namespace BelneTra.Tests
             Assert.Equal("Could not find stored procedure 'sp_alta'.", c.LastMessage);
             Assert.NotNull(c.ExecuteTable("SELECT * FROM cliente"));
             Assert.False(c.Error);
+
+            // A Consultor's reader under its own transaction is read whole before the commit
+            using (SqlConnection cx = new SqlConnection(cadena))
+            {
+                cx.Open();
+                Assert.Equal(new[] { "Ana", "Luis", "Eva" }, new Consultor(cx).ExecuteColumn("SELECT nombre FROM cliente ORDER BY id", true));
+            }
         }
 
         [Fact]

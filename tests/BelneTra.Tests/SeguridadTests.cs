@@ -67,6 +67,12 @@ namespace BelneTra.Tests
                 Encriptador.Encripta_Archivo(Origen, Cifrado, "Llave", Alg);
                 Assert.Equal(1, E.Obj_Desencripta_Archivo(Cifrado, Final, "Llave", Alg));
                 Assert.Equal(Datos, File.ReadAllBytes(Final));
+
+                // The widest key size the setter takes suits every algorithm.
+                E.KeySize_Ins = 256;
+                Assert.Equal(1, E.Obj_Encripta_Archivo(Origen, Cifrado, "Llave de treinta y dos caracteres", Alg));
+                Assert.Equal(1, E.Obj_Desencripta_Archivo(Cifrado, Final, "Llave de treinta y dos caracteres", Alg));
+                Assert.Equal(Datos, File.ReadAllBytes(Final));
             }
             finally { Directory.Delete(Dir, true); }
         }

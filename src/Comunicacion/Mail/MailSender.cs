@@ -60,8 +60,10 @@ namespace BelneTra.Comunicacion.Mail
 
                 SmtpClient smtp = new SmtpClient(SMTP, Puerto);
 
-                // The server must accept the From address as the account name.
+                // The server must accept the From address as the account name, and STARTTLS, so
+                // the password never travels in clear text.
                 smtp.Credentials = new NetworkCredential(De, Contrasena);
+                smtp.EnableSsl = true;
 
 
                 try
@@ -72,6 +74,10 @@ namespace BelneTra.Comunicacion.Mail
                 {
 
                     throw ex;
+                }
+                finally
+                {
+                    smtp.Dispose();
                 }
 
             }
@@ -97,6 +103,7 @@ namespace BelneTra.Comunicacion.Mail
                 SmtpClient smtp = new SmtpClient(SMTP, Puerto);
 
                 smtp.Credentials = new NetworkCredential(Data.De, Contrasena);
+                smtp.EnableSsl = true;
 
                 try
                 {
@@ -106,6 +113,10 @@ namespace BelneTra.Comunicacion.Mail
                 {
 
                     throw ex;
+                }
+                finally
+                {
+                    smtp.Dispose();
                 }
 
             }
@@ -130,6 +141,7 @@ namespace BelneTra.Comunicacion.Mail
                 SmtpClient smtp = new SmtpClient(Cred.Smtp, Cred.Puerto);
 
                 smtp.Credentials = new NetworkCredential(Data.De, Cred.Contrasena);
+                smtp.EnableSsl = true;
 
                 try
                 {
@@ -139,6 +151,10 @@ namespace BelneTra.Comunicacion.Mail
                 {
 
                     throw ex;
+                }
+                finally
+                {
+                    smtp.Dispose();
                 }
 
             }
