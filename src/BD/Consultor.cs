@@ -108,6 +108,16 @@ namespace BelneTra.BD
     {
       return _datos != null ? DbProviderFactories.GetFactory(_datos.Proveedor) : DbProviderFactories.GetFactory(Conx);
     }
+    /// <summary>
+    /// Runs the command and gives a reader over its rows held in memory, so the transaction or the
+    /// connection can end while the caller still reads.
+    /// </summary>
+    private DbDataReader LeeEnMemoria(DbCommand Cmd)
+    {
+      System.Data.DataTable Tabla = new System.Data.DataTable();
+      using (DbDataReader Lector = Cmd.ExecuteReader()) Tabla.Load(Lector);
+      return Tabla.CreateDataReader();
+    }
     public DbConnection Connection
     {
       get
@@ -343,9 +353,7 @@ namespace BelneTra.BD
         Cmd.CommandText = sql;
         Ejecutando = true;
         // The rows are read into memory first, because ending the Transaccion closes the connection.
-        System.Data.DataTable Tabla = new System.Data.DataTable();
-        using (DbDataReader Lector = Cmd.ExecuteReader()) Tabla.Load(Lector);
-        Reader = Tabla.CreateDataReader();
+        Reader = LeeEnMemoria(Cmd);
         if ((Trans as Transaccion) != null) Trans.Commit();
       }
       catch (Exception Error)
@@ -375,9 +383,7 @@ namespace BelneTra.BD
         Cmd.CommandText = sql;
         Ejecutando = true;
         // The rows are read into memory first, because the transaction is committed here.
-        System.Data.DataTable Tabla = new System.Data.DataTable();
-        using (DbDataReader Lector = Cmd.ExecuteReader()) Tabla.Load(Lector);
-        Reader = Tabla.CreateDataReader();
+        Reader = LeeEnMemoria(Cmd);
         if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
 
       }
@@ -414,9 +420,7 @@ namespace BelneTra.BD
         }
         Ejecutando = true;
         // The rows are read into memory first, because ending the Transaccion closes the connection.
-        System.Data.DataTable Tabla = new System.Data.DataTable();
-        using (DbDataReader Lector = Cmd.ExecuteReader()) Tabla.Load(Lector);
-        Reader = Tabla.CreateDataReader();
+        Reader = LeeEnMemoria(Cmd);
         if ((Trans as Transaccion) != null) Trans.Commit();
       }
       catch (Exception Error)
@@ -450,9 +454,7 @@ namespace BelneTra.BD
         foreach (Parametro p in Parametros) AddParameter(Cmd, p);
         Ejecutando = true;
         // The rows are read into memory first, because the transaction is committed here.
-        System.Data.DataTable Tabla = new System.Data.DataTable();
-        using (DbDataReader Lector = Cmd.ExecuteReader()) Tabla.Load(Lector);
-        Reader = Tabla.CreateDataReader();
+        Reader = LeeEnMemoria(Cmd);
         if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
       }
       catch (Exception Error)
