@@ -184,15 +184,15 @@ namespace BelneTra.BD
         // The caller's Transaccion is committed here on success and rolled back on failure, then
         // disposed in the finally block, so one Transaccion serves exactly one call and cannot
         // group several statements.
-        if ((Trans as Transaccion) != null) Cmd.Transaction = Trans.ObtenTransaccion();
+        if (Trans != null) Cmd.Transaction = Trans.ObtenTransaccion();
         Cmd.CommandText = sql;
         Ejecutando = true;
         regsAfectados = Cmd.ExecuteNonQuery();
-        if ((Trans as Transaccion) != null) Trans.Commit();
+        if (Trans != null) Trans.Commit();
       }
       catch (Exception Error)
       {
-        if ((Trans as Transaccion) != null) Trans.Rollback();
+        if (Trans != null) Trans.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -200,7 +200,7 @@ namespace BelneTra.BD
       {
         Ejecutando = false;
         Cmd.Dispose();
-        if ((Trans as Transaccion) != null ) Trans.Dispose();
+        if (Trans != null) Trans.Dispose();
       }
       return regsAfectados;
 
@@ -248,7 +248,7 @@ namespace BelneTra.BD
       try
       {
         Cmd = Conx.CreateCommand();
-        if ((Trans as Transaccion) != null) Cmd.Transaction = Trans.ObtenTransaccion();
+        if (Trans != null) Cmd.Transaction = Trans.ObtenTransaccion();
         //debe ser llamado un stored procedure
         if (IsStoredProc) Cmd.CommandType = System.Data.CommandType.StoredProcedure;
         //debe ser llamado un texto SQL
@@ -261,11 +261,11 @@ namespace BelneTra.BD
         }
         Ejecutando = true;
         regsAfectados = Cmd.ExecuteNonQuery();
-        if ((Trans as Transaccion) != null) Trans.Commit();
+        if (Trans != null) Trans.Commit();
       }
       catch (Exception Error)
       {
-        if ((Trans as Transaccion) != null) Trans.Rollback();
+        if (Trans != null) Trans.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -273,7 +273,7 @@ namespace BelneTra.BD
       {
         Ejecutando = false;
         Cmd.Dispose();
-        if ((Trans as Transaccion) != null) Trans.Dispose();
+        if (Trans != null) Trans.Dispose();
       }
       return regsAfectados;
     }
@@ -349,16 +349,16 @@ namespace BelneTra.BD
       {
         Cmd = Conx.CreateCommand();
         Cmd.Connection = Conx;
-        if ((Trans as Transaccion) != null) Cmd.Transaction = Trans.ObtenTransaccion();
+        if (Trans != null) Cmd.Transaction = Trans.ObtenTransaccion();
         Cmd.CommandText = sql;
         Ejecutando = true;
         // The rows are read into memory first, because ending the Transaccion closes the connection.
         Reader = LeeEnMemoria(Cmd);
-        if ((Trans as Transaccion) != null) Trans.Commit();
+        if (Trans != null) Trans.Commit();
       }
       catch (Exception Error)
       {
-        if ((Trans as Transaccion) != null) Trans.Rollback();
+        if (Trans != null) Trans.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -366,7 +366,7 @@ namespace BelneTra.BD
       {
         Ejecutando = false;
         Cmd.Dispose();
-        if ((Trans as Transaccion) != null) Trans.Dispose();
+        if (Trans != null) Trans.Dispose();
       }
       return Reader;
 
@@ -407,7 +407,7 @@ namespace BelneTra.BD
       try
       {
         Cmd = Conx.CreateCommand();
-        if ((Trans as Transaccion) != null) Cmd.Transaction = Trans.ObtenTransaccion();
+        if (Trans != null) Cmd.Transaction = Trans.ObtenTransaccion();
         //debe ser llamado un stored procedure
         if (IsStoredProc) Cmd.CommandType = System.Data.CommandType.StoredProcedure;
         //debe ser llamado un texto SQL
@@ -421,11 +421,11 @@ namespace BelneTra.BD
         Ejecutando = true;
         // The rows are read into memory first, because ending the Transaccion closes the connection.
         Reader = LeeEnMemoria(Cmd);
-        if ((Trans as Transaccion) != null) Trans.Commit();
+        if (Trans != null) Trans.Commit();
       }
       catch (Exception Error)
       {
-        if ((Trans as Transaccion) != null) Trans.Rollback();
+        if (Trans != null) Trans.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -433,7 +433,7 @@ namespace BelneTra.BD
       {
         Ejecutando = false;
         Cmd.Dispose();
-        if ((Trans as Transaccion) != null ) Trans.Dispose();
+        if (Trans != null) Trans.Dispose();
       }
       return Reader;
     }
@@ -521,18 +521,18 @@ namespace BelneTra.BD
         Adaptador = DbFactory.CreateDataAdapter();
         Cmd = Conx.CreateCommand();
         Cmd.Connection = Conx;
-        if ((Trans as Transaccion) != null) Cmd.Transaction = Trans.ObtenTransaccion();
+        if (Trans != null) Cmd.Transaction = Trans.ObtenTransaccion();
         Cmd.CommandText = sql;
         ConjuntoDatos = new System.Data.DataSet();
         Adaptador.SelectCommand = Cmd;
         Ejecutando = true;
         Adaptador.Fill(ConjuntoDatos);
         // Committed only after Fill has read every row into memory.
-        if ((Trans as Transaccion) != null) Trans.Commit();
+        if (Trans != null) Trans.Commit();
       }
       catch (Exception Error)
       {
-        if ((Trans as Transaccion) != null) Trans.Rollback();
+        if (Trans != null) Trans.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -595,7 +595,7 @@ namespace BelneTra.BD
         if (IsStoredProc) Cmd.CommandType = System.Data.CommandType.StoredProcedure;
         //debe ser llamado un texto SQL
         else Cmd.CommandType = System.Data.CommandType.Text;
-        if ((Trans as Transaccion) != null) Cmd.Transaction = Trans.ObtenTransaccion();
+        if (Trans != null) Cmd.Transaction = Trans.ObtenTransaccion();
         Cmd.CommandText = Text;
         //Parametros
         foreach (Parametro p in Parametros) AddParameter(Cmd, p);
@@ -604,11 +604,11 @@ namespace BelneTra.BD
         Ejecutando = true;
         Adaptador.Fill(ConjuntoDatos);
         // In this Dataset overload the Transaccion is committed or rolled back but not disposed.
-        if ((Trans as Transaccion) != null) Trans.Commit();
+        if (Trans != null) Trans.Commit();
       }
       catch (Exception Error)
       {
-        if ((Trans as Transaccion) != null) Trans.Rollback();
+        if (Trans != null) Trans.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -746,15 +746,15 @@ namespace BelneTra.BD
       {
         Cmd = Conx.CreateCommand();
         Cmd.Connection = Conx;
-        if ((Trans as Transaccion) != null) Cmd.Transaction = Trans.ObtenTransaccion();
+        if (Trans != null) Cmd.Transaction = Trans.ObtenTransaccion();
         Cmd.CommandText = sql;
         Ejecutando = true;
         ValorEscalar = Cmd.ExecuteScalar();
-        if ((Trans as Transaccion) != null) Trans.Commit();
+        if (Trans != null) Trans.Commit();
       }
       catch (Exception Error)
       {
-        if ((Trans as Transaccion) != null) Trans.Rollback();
+        if (Trans != null) Trans.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -762,7 +762,7 @@ namespace BelneTra.BD
       {
         Ejecutando = false;
         Cmd.Dispose();
-        if ((Trans as Transaccion) != null) Trans.Dispose();
+        if (Trans != null) Trans.Dispose();
       }
       return ValorEscalar;
     }
@@ -801,7 +801,7 @@ namespace BelneTra.BD
       try
       {
         Cmd = Conx.CreateCommand();
-        if ((Trans as Transaccion) != null) Cmd.Transaction = Trans.ObtenTransaccion();
+        if (Trans != null) Cmd.Transaction = Trans.ObtenTransaccion();
         //debe ser llamado un stored procedure
         if (IsStoredProc) Cmd.CommandType = System.Data.CommandType.StoredProcedure;
         //debe ser llamado un texto SQL
@@ -814,11 +814,11 @@ namespace BelneTra.BD
         }
         Ejecutando = true;
         ValorEscalar = Cmd.ExecuteScalar();
-        if ((Trans as Transaccion) != null) Trans.Commit();
+        if (Trans != null) Trans.Commit();
       }
       catch (Exception Error)
       {
-        if ((Trans as Transaccion) != null) Trans.Rollback();
+        if (Trans != null) Trans.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -826,7 +826,7 @@ namespace BelneTra.BD
       {
         Ejecutando = false;
         Cmd.Dispose();
-        if ((Trans as Transaccion) != null ) Trans.Dispose();
+        if (Trans != null) Trans.Dispose();
       }
       return ValorEscalar;
     }
