@@ -222,14 +222,14 @@ namespace BelneTra.BD
         regsAfectados = Cmd.ExecuteNonQuery();
         // Cmd.Transaction is only non-null when AutoTransaccionar was true, so without it the
         // statement runs in autocommit mode.
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
+        if (Cmd.Transaction != null) Cmd.Transaction.Commit();
 
       }
       catch (Exception Error)
       {
         // Rollback runs only when a transaction was attached; the original exception is then
         // rethrown to the caller.
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Rollback();
+        if (Cmd.Transaction != null) Cmd.Transaction.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -294,11 +294,11 @@ namespace BelneTra.BD
         foreach (Parametro p in Parametros) AddParameter(Cmd, p);
         Ejecutando = true;
         regsAfectados = Cmd.ExecuteNonQuery();
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();        
+        if (Cmd.Transaction != null) Cmd.Transaction.Commit();        
       }
       catch (Exception Error)
       {
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Rollback();        
+        if (Cmd.Transaction != null) Cmd.Transaction.Rollback();        
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -384,12 +384,12 @@ namespace BelneTra.BD
         Ejecutando = true;
         // The rows are read into memory first, because the transaction is committed here.
         Reader = LeeEnMemoria(Cmd);
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
+        if (Cmd.Transaction != null) Cmd.Transaction.Commit();
 
       }
       catch (Exception Error)
       {
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Rollback();
+        if (Cmd.Transaction != null) Cmd.Transaction.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -455,11 +455,11 @@ namespace BelneTra.BD
         Ejecutando = true;
         // The rows are read into memory first, because the transaction is committed here.
         Reader = LeeEnMemoria(Cmd);
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
+        if (Cmd.Transaction != null) Cmd.Transaction.Commit();
       }
       catch (Exception Error)
       {
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Rollback();
+        if (Cmd.Transaction != null) Cmd.Transaction.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -562,12 +562,12 @@ namespace BelneTra.BD
         Adaptador.SelectCommand = Cmd;
         Ejecutando = true;
         Adaptador.Fill(ConjuntoDatos);
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
+        if (Cmd.Transaction != null) Cmd.Transaction.Commit();
 
       }
       catch (Exception Error)
       {
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Rollback();
+        if (Cmd.Transaction != null) Cmd.Transaction.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -646,11 +646,11 @@ namespace BelneTra.BD
         Adaptador.SelectCommand = Cmd;
         Ejecutando = true;
         Adaptador.Fill(ConjuntoDatos);
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
+        if (Cmd.Transaction != null) Cmd.Transaction.Commit();
       }
       catch (Exception Error)
       {
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Rollback();
+        if (Cmd.Transaction != null) Cmd.Transaction.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -778,12 +778,12 @@ namespace BelneTra.BD
         Cmd.CommandText = sql;
         Ejecutando = true;
         ValorEscalar = Cmd.ExecuteScalar();
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
+        if (Cmd.Transaction != null) Cmd.Transaction.Commit();
 
       }
       catch (Exception Error)
       {
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Rollback();
+        if (Cmd.Transaction != null) Cmd.Transaction.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
@@ -850,11 +850,11 @@ namespace BelneTra.BD
         }
         Ejecutando = true;
         ValorEscalar = Cmd.ExecuteScalar();
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Commit();
+        if (Cmd.Transaction != null) Cmd.Transaction.Commit();
       }
       catch (Exception Error)
       {
-        if ((Cmd.Transaction as DbTransaction) != null) Cmd.Transaction.Rollback();
+        if (Cmd.Transaction != null) Cmd.Transaction.Rollback();
         System.Diagnostics.Trace.WriteLine(String.Format("Error al Ejecutar: {0}", Error.ToString()));
         throw Error;
       }
