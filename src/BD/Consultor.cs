@@ -966,8 +966,7 @@ namespace BelneTra.BD
     {
       // The DateTime constructor throws ArgumentOutOfRangeException for an impossible date, such
       // as month 13 or 30 February.
-      System.DateTime TmpFecha = new System.DateTime(Year, Month, Day);
-      return FechaToInt(TmpFecha);
+      return FechaToInt(new System.DateTime(Year, Month, Day));
     }
     /// <summary>
     /// Days since 1900-01-01 with the time of day dropped. For example, 2000-01-01 gives 100*365 +
@@ -978,8 +977,7 @@ namespace BelneTra.BD
       System.DateTime Base = new System.DateTime(1900, 1, 1);
       // TimeSpan.Days truncates toward zero, so any date before 1900 gives a negative number. A
       // moment inside 1899-12-31, such as 12:00, gives 0 rather than -1.
-      int Dias = Fecha.Subtract(Base).Days;
-      return Dias;
+      return Fecha.Subtract(Base).Days;
     }
     public static string FechaToANSI(System.DateTime Fecha)
     {
