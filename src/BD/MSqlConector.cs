@@ -788,7 +788,7 @@ namespace BelneTra.BD
 
         public Object ExecuteScalar(string sql, Boolean isStoredProcedure, Boolean autoTransact)
         {
-            Object obj = null;
+            Object scalar = null;
 
             //--- Try to execute the query
             try
@@ -822,7 +822,7 @@ namespace BelneTra.BD
                 _parameterCollection = cmd.Parameters;
 
                 // Execute the command
-                obj = cmd.ExecuteScalar();
+                scalar = cmd.ExecuteScalar();
 
                 _logger.GuardaMensajeDepuracion("Termino de Ejecucion de Script SQL (ExecuteScalar) Correctamente");
                 //--- Commit the transaction
@@ -846,7 +846,7 @@ namespace BelneTra.BD
 
                 _lastMessage = SqlEx.Errors[0].Message;
                 _lastSqlException = SqlEx;
-                obj = null;
+                scalar = null;
             }
             catch (Exception ex)
             {
@@ -860,7 +860,7 @@ namespace BelneTra.BD
 
                 _lastMessage = ex.Message;
                 _lastException = ex;
-                obj = null;
+                scalar = null;
             }
             finally
             {
@@ -872,7 +872,7 @@ namespace BelneTra.BD
                 }
                 Executing = false;
             }
-            return obj;
+            return scalar;
         }
 
         public DataSet ExecuteDataSet(string sql)
