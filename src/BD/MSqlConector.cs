@@ -1453,8 +1453,7 @@ namespace BelneTra.BD
             byte[] CipherTextBytes = MemStream.ToArray();
             MemStream.Close();
             CryptoStream.Close();
-            String TextoEncriptado = Convert.ToBase64String(CipherTextBytes);
-            return TextoEncriptado;
+            return Convert.ToBase64String(CipherTextBytes);
              
         }
 
@@ -1476,8 +1475,7 @@ namespace BelneTra.BD
             int rows = CryptoStream.Read(PlainTextBytes, 0, PlainTextBytes.Length);
             MemStream.Close();
             CryptoStream.Close();
-            String TextoPlano = System.Text.Encoding.UTF8.GetString(PlainTextBytes, 0, rows);
-            return TextoPlano;
+            return System.Text.Encoding.UTF8.GetString(PlainTextBytes, 0, rows);
         }
 
         public static String Encripta(String Texto)
