@@ -1472,10 +1472,10 @@ namespace BelneTra.BD
             MemoryStream MemStream = new MemoryStream(CipherTextBytes);
             CryptoStream CryptoStream = new CryptoStream(MemStream, Decryptor, CryptoStreamMode.Read);
             byte[] PlainTextBytes = new byte[CipherTextBytes.Length];
-            int rows = CryptoStream.Read(PlainTextBytes, 0, PlainTextBytes.Length);
+            int BytesRead = CryptoStream.Read(PlainTextBytes, 0, PlainTextBytes.Length);
             MemStream.Close();
             CryptoStream.Close();
-            return System.Text.Encoding.UTF8.GetString(PlainTextBytes, 0, rows);
+            return System.Text.Encoding.UTF8.GetString(PlainTextBytes, 0, BytesRead);
         }
 
         public static String Encripta(String Texto)
