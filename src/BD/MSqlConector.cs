@@ -1331,7 +1331,6 @@ namespace BelneTra.BD
             {
                 System.Drawing.Image newImage; 
                 newImage = Image.FromFile(FileName);                
-                String archivo = System.IO.Path.GetFileName (FileName);
                 byte[] datos = Image2Bytes(newImage);
                 // Image.FromFile keeps the file locked until the image is disposed.
                 newImage.Dispose();
