@@ -911,13 +911,13 @@ namespace BelneTra.Controles.Grid {
         /// print agree.
         /// </summary>
         private CondicionMarcado GetFormatFor(int RowIndex) {
-            int num = 0;
+            int i = 0;
             CondicionMarcado cm;
             Color Fon, Let;
 
             //Intenta Buscar en los locales
-            while (num < _GUIMarcados.Count) {
-                cm = _GUIMarcados[num];
+            while (i < _GUIMarcados.Count) {
+                cm = _GUIMarcados[i];
                 // Any exception while a rule is being evaluated counts as "no match" and moves on
                 // to the next rule. This covers a missing column, a null comparison cell whose
                 // ToString throws, and a failed conversion inside Actuar.
@@ -934,13 +934,13 @@ namespace BelneTra.Controles.Grid {
                         }
                     }
                 } catch (Exception) { }
-                num++;
+                i++;
             }
-            num = 0;
+            i = 0;
 
             //Intenta Buscar en los Globales
-            while (num < _Marcados.Count) {
-                cm = _Marcados[num];
+            while (i < _Marcados.Count) {
+                cm = _Marcados[i];
                 try {
                     if (_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value != null) {
                         if (cm.Actuar(_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value.ToString(),
@@ -951,7 +951,7 @@ namespace BelneTra.Controles.Grid {
                         }
                     }
                 } catch (Exception) { }
-                num++;
+                i++;
             }
 
             return null;
@@ -966,13 +966,13 @@ namespace BelneTra.Controles.Grid {
             if (NullValues)
                 return GetFormatFor(RowIndex);
             else {
-                int num = 0;
+                int i = 0;
                 CondicionMarcado cm;
                 Color Fon, Let;
 
                 //Intenta Buscar en los locales
-                while (num < _GUIMarcados.Count) {
-                    cm = _GUIMarcados[num];
+                while (i < _GUIMarcados.Count) {
+                    cm = _GUIMarcados[i];
                     try {
                         if (_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value != null) {
                             if (cm.Actuar(_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value.ToString(),
@@ -983,13 +983,13 @@ namespace BelneTra.Controles.Grid {
                             }
                         }
                     } catch (Exception) { }
-                    num++;
+                    i++;
                 }
-                num = 0;
+                i = 0;
 
                 //Intenta Buscar en los Globales
-                while (num < _Marcados.Count) {
-                    cm = _Marcados[num];
+                while (i < _Marcados.Count) {
+                    cm = _Marcados[i];
                     try {
                         if (_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value != null) {
                             if (cm.Actuar(_grid.Rows[RowIndex].Cells[cm.CampoAComparar].Value.ToString(),
@@ -1000,7 +1000,7 @@ namespace BelneTra.Controles.Grid {
                             }
                         }
                     } catch (Exception) { }
-                    num++;
+                    i++;
                 }
 
                 // Created on first use and then shared by every unmatched row, so changing its
