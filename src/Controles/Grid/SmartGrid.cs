@@ -829,8 +829,6 @@ namespace BelneTra.Controles.Grid {
             return false;
         }
         private void UnSelect() {
-            int Records;
-            Records = RecordCount;
             foreach (DataGridViewRow R in _grid.SelectedRows) R.Selected = false;
         }
         #endregion
