@@ -1110,7 +1110,7 @@ namespace BelneTra.Controles.Grid {
                 // Wrapping the assignment in BeginInit/EndInit tells the filter extender that
                 // initialisation is in progress while the new source is bound.
                 _extender.BeginInit();
-                _grid.DataSource = (object)val;
+                _grid.DataSource = val;
                 _extender.EndInit();
                 // MaxRecord is the unfiltered row count of the new source. SetRowCount compares
                 // the visible count against it.
