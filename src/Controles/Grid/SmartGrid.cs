@@ -744,10 +744,10 @@ namespace BelneTra.Controles.Grid {
         #region Searching Routines
         Buscador Searcher;
         private void BSearch_Click(object sender, EventArgs e) {
-            int numCol, iCol;
+            int i, Total;
             List<string> Columnas = new List<string>();
-            iCol = FieldCount;
-            for (numCol = 0; numCol < iCol; numCol++) if (_grid.Columns[numCol].Visible == true) Columnas.Add(_grid.Columns[numCol].Name);
+            Total = FieldCount;
+            for (i = 0; i < Total; i++) if (_grid.Columns[i].Visible == true) Columnas.Add(_grid.Columns[i].Name);
 
             // The search window is created once and reused. Reinicia hands it the current visible
             // column names and the last right-clicked column.
