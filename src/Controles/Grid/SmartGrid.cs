@@ -836,12 +836,12 @@ namespace BelneTra.Controles.Grid {
         #region Marking Rout
 
         private void BMark_Click(object sender, EventArgs e) {
-            List<string> ColasIndex = new List<string>();
+            List<string> ColsHeaders = new List<string>();
             List<TipoCondicion> ColsTypes = new List<TipoCondicion>();
             List<int> ColsIndexes = new List<int>();
             foreach(DataGridViewColumn DG in _grid.Columns) {
                 if (DG.Visible == false) continue;
-                ColasIndex.Add(DG.HeaderText);
+                ColsHeaders.Add(DG.HeaderText);
                 ColsIndexes.Add(DG.Index);
                 // Byte and Boolean columns are offered numeric conditions together with the
                 // integer and floating-point types. Every other type gets text conditions.
@@ -855,7 +855,7 @@ namespace BelneTra.Controles.Grid {
             }
             // The column positions Marcador works with count visible columns only, the same
             // numbering ClickedPosition uses; the rules it builds keep the column indexes.
-            Marcador Mark = new Marcador(_GUIMarcados, ColasIndex, ColsTypes, ClickedPosition);
+            Marcador Mark = new Marcador(_GUIMarcados, ColsHeaders, ColsTypes, ClickedPosition);
             Mark.IndicesColumnas = ColsIndexes;
             if (Mark.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
                 // The local rules are replaced only when the dialog returns OK. Invalidate forces
