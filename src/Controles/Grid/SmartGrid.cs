@@ -1095,8 +1095,8 @@ namespace BelneTra.Controles.Grid {
                 IBindingListView val = null;
 
                 if (value is DataSet) {
-                    DataSet dtbl = (DataSet)value;
-                    if (dtbl.Tables.Count > 0) val = dtbl.Tables[0].DefaultView;
+                    DataSet ds = (DataSet)value;
+                    if (ds.Tables.Count > 0) val = ds.Tables[0].DefaultView;
                 } else if (value is DataTable) {
                     DataTable dtbl = (DataTable)value;
                     val = dtbl.DefaultView;
