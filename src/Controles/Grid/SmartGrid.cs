@@ -608,8 +608,8 @@ namespace BelneTra.Controles.Grid {
             // This cast depends on the order in CreateMenu: BSummarize must stay the fourth item
             // added to MenuContextual, and OpcSum the first entry of its drop-down. Adding or
             // reordering items there breaks this lookup.
-            ToolStripMenuItem TooSS = (ToolStripMenuItem)MenuContextual.Items[3];
-            ToolStripComboBox Op = (ToolStripComboBox)TooSS.DropDownItems[0];
+            ToolStripMenuItem MenuSuma = (ToolStripMenuItem)MenuContextual.Items[3];
+            ToolStripComboBox Op = (ToolStripComboBox)MenuSuma.DropDownItems[0];
             switch (Op.SelectedIndex) {
                 case 1://Suma
                     // The header is reset to the bare column name before every calculation, so
