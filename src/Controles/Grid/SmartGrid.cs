@@ -1232,7 +1232,6 @@ namespace BelneTra.Controles.Grid {
         private void RepositionGrid() {
             int N = _grid.Top;
             int L = _grid.Height;
-            int WN = 0, WH = this.Width;
                 switch (_extender.FilterBoxPosition) {
                     case FilterPosition.Off:
                         N = 0;
@@ -1247,7 +1246,7 @@ namespace BelneTra.Controles.Grid {
                         L = this.Height - _extender.NeededControlHeight - 1;
                         break;
                 }
-            _grid.SetBounds(WN, N, WH, L, BoundsSpecified.All);
+            _grid.SetBounds(0, N, this.Width, L, BoundsSpecified.All);
         }
         /// <summary>
         /// Handle events of the extender
