@@ -1230,23 +1230,23 @@ namespace BelneTra.Controles.Grid {
         /// on each side of the split. When the box is Off, the grid fills the whole control.
         /// </summary>
         private void RepositionGrid() {
-            int N = _grid.Top;
-            int L = _grid.Height;
+            int Arriba = _grid.Top;
+            int Alto = _grid.Height;
                 switch (_extender.FilterBoxPosition) {
                     case FilterPosition.Off:
-                        N = 0;
-                        L = this.Height;
+                        Arriba = 0;
+                        Alto = this.Height;
                         break;
                     case FilterPosition.Top:
-                        N = _extender.NeededControlHeight + 1;
-                        L = this.Height - N - 1;
+                        Arriba = _extender.NeededControlHeight + 1;
+                        Alto = this.Height - Arriba - 1;
                         break;
                     case FilterPosition.Bottom:
-                        N = 0;
-                        L = this.Height - _extender.NeededControlHeight - 1;
+                        Arriba = 0;
+                        Alto = this.Height - _extender.NeededControlHeight - 1;
                         break;
                 }
-            _grid.SetBounds(0, N, this.Width, L, BoundsSpecified.All);
+            _grid.SetBounds(0, Arriba, this.Width, Alto, BoundsSpecified.All);
         }
         /// <summary>
         /// Handle events of the extender
