@@ -93,12 +93,12 @@ namespace BelneTra.Controles.Grid
         {
             try
             {
-                CondicionMarcado[] empArray = new CondicionMarcado[List.Count];
+                CondicionMarcado[] Valores = new CondicionMarcado[List.Count];
 
                 for(int i=0;i<List.Count;i++)
-                    empArray[i] = (CondicionMarcado)List[i];
+                    Valores[i] = (CondicionMarcado)List[i];
 
-                return empArray;
+                return Valores;
             }
             catch(Exception) 
             {
