@@ -22,7 +22,7 @@ namespace BelneTra.Controles.Grid
         private Label LFile;
         private Label LProg;
         private BackgroundWorker BGW_1;
-        private Button button1;
+        private Button BCancelar;
 
         private DataGridView Data;
         String Archivo;
@@ -50,7 +50,7 @@ namespace BelneTra.Controles.Grid
             this.LFile = new System.Windows.Forms.Label();
             this.LProg = new System.Windows.Forms.Label();
             this.BGW_1 = new System.ComponentModel.BackgroundWorker();
-            this.button1 = new System.Windows.Forms.Button();
+            this.BCancelar = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // progressBar1
@@ -104,16 +104,16 @@ namespace BelneTra.Controles.Grid
             this.BGW_1.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.BGW_1_RunWorkerCompleted);
             this.BGW_1.DoWork += new System.ComponentModel.DoWorkEventHandler(this.BGW_1_DoWork);
             // 
-            // button1
+            // BCancelar
             // 
-            this.button1.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.button1.Location = new System.Drawing.Point(11, 94);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(635, 32);
-            this.button1.TabIndex = 4;
-            this.button1.Text = "Cancelar Exportacion";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.BCancelar.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.BCancelar.Location = new System.Drawing.Point(11, 94);
+            this.BCancelar.Name = "BCancelar";
+            this.BCancelar.Size = new System.Drawing.Size(635, 32);
+            this.BCancelar.TabIndex = 4;
+            this.BCancelar.Text = "Cancelar Exportacion";
+            this.BCancelar.UseVisualStyleBackColor = true;
+            this.BCancelar.Click += new System.EventHandler(this.BCancelar_Click);
             // 
             // Exporter
             // 
@@ -122,7 +122,7 @@ namespace BelneTra.Controles.Grid
             this.BackColor = System.Drawing.Color.LightSteelBlue;
             this.ClientSize = new System.Drawing.Size(658, 138);
             this.ControlBox = false;
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.BCancelar);
             this.Controls.Add(this.LProg);
             this.Controls.Add(this.LFile);
             this.Controls.Add(this.label1);
@@ -610,12 +610,12 @@ namespace BelneTra.Controles.Grid
         /// <summary>
         /// After confirmation the button is disabled so a second cancel request cannot be sent.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void BCancelar_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show("¿Desea Cancelar la Exportacion?", "Confirmacion de Cancelacion", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
             {
                 BGW_1.CancelAsync();
-                button1.Enabled = false;
+                BCancelar.Enabled = false;
             }
         }
     }
