@@ -17,7 +17,7 @@ namespace BelneTra.Controles.Grid
     /// </summary>
     public class Exporter : Form
     {
-        private ProgressBar progressBar1;
+        private ProgressBar Progreso;
         private Label label1;
         private Label LFile;
         private Label LProg;
@@ -45,7 +45,7 @@ namespace BelneTra.Controles.Grid
 
         private void InitializeComponent()
         {
-            this.progressBar1 = new System.Windows.Forms.ProgressBar();
+            this.Progreso = new System.Windows.Forms.ProgressBar();
             this.label1 = new System.Windows.Forms.Label();
             this.LFile = new System.Windows.Forms.Label();
             this.LProg = new System.Windows.Forms.Label();
@@ -53,15 +53,15 @@ namespace BelneTra.Controles.Grid
             this.BCancelar = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
-            // progressBar1
+            // Progreso
             // 
-            this.progressBar1.ForeColor = System.Drawing.SystemColors.Desktop;
-            this.progressBar1.Location = new System.Drawing.Point(11, 46);
-            this.progressBar1.Name = "progressBar1";
-            this.progressBar1.Size = new System.Drawing.Size(635, 24);
-            this.progressBar1.Step = 1;
-            this.progressBar1.Style = System.Windows.Forms.ProgressBarStyle.Continuous;
-            this.progressBar1.TabIndex = 0;
+            this.Progreso.ForeColor = System.Drawing.SystemColors.Desktop;
+            this.Progreso.Location = new System.Drawing.Point(11, 46);
+            this.Progreso.Name = "Progreso";
+            this.Progreso.Size = new System.Drawing.Size(635, 24);
+            this.Progreso.Step = 1;
+            this.Progreso.Style = System.Windows.Forms.ProgressBarStyle.Continuous;
+            this.Progreso.TabIndex = 0;
             // 
             // label1
             // 
@@ -126,7 +126,7 @@ namespace BelneTra.Controles.Grid
             this.Controls.Add(this.LProg);
             this.Controls.Add(this.LFile);
             this.Controls.Add(this.label1);
-            this.Controls.Add(this.progressBar1);
+            this.Controls.Add(this.Progreso);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Exporter";
             this.Opacity = 0.85;
@@ -199,7 +199,7 @@ namespace BelneTra.Controles.Grid
             // 0 instead of dividing by zero.
             float Prog = Total > 0 ? (float)(Cur * 100) / (float)Total : 0f;
             LProg.Text = String.Format("{0}/{1} - {2} %", Cur.ToString(), Total.ToString(), Prog.ToString("00.00"));
-            progressBar1.Value = (int)Prog;
+            Progreso.Value = (int)Prog;
         }
 
         private void BGW_1_DoWork(object sender, DoWorkEventArgs e)
