@@ -19,7 +19,7 @@ namespace BelneTra.Controles
         private int _AutoClose;
         private PictureBox MessageImage;
         private Label MessageLabel;
-        private Label label1;
+        private Label CloseLabel;
         private System.ComponentModel.IContainer components = null;
 
         public WarningType TipoMensaje
@@ -245,7 +245,7 @@ namespace BelneTra.Controles
         /// <summary>
         /// Click handler of the red "X": hides the banner and stops the countdown.
         /// </summary>
-        private void label1_Click(object sender, EventArgs e)
+        private void CloseLabel_Click(object sender, EventArgs e)
         {
             Hide();
             TimePassed = 0;
@@ -268,7 +268,7 @@ namespace BelneTra.Controles
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AdvertenciaMSN));
             this.MessageImage = new System.Windows.Forms.PictureBox();
             this.MessageLabel = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.CloseLabel = new System.Windows.Forms.Label();
             ((System.ComponentModel.ISupportInitialize)(this.MessageImage)).BeginInit();
             this.SuspendLayout();
             // 
@@ -295,26 +295,26 @@ namespace BelneTra.Controles
             this.MessageLabel.Text = resources.GetString("MessageLabel.Text");
             this.MessageLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
-            // label1
+            // CloseLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.BackColor = System.Drawing.Color.Red;
-            this.label1.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.label1.Dock = System.Windows.Forms.DockStyle.Right;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label1.ForeColor = System.Drawing.Color.White;
-            this.label1.Location = new System.Drawing.Point(607, 0);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(17, 16);
-            this.label1.TabIndex = 2;
-            this.label1.Text = "X";
-            this.label1.Click += new System.EventHandler(this.label1_Click);
+            this.CloseLabel.AutoSize = true;
+            this.CloseLabel.BackColor = System.Drawing.Color.Red;
+            this.CloseLabel.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.CloseLabel.Dock = System.Windows.Forms.DockStyle.Right;
+            this.CloseLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.CloseLabel.ForeColor = System.Drawing.Color.White;
+            this.CloseLabel.Location = new System.Drawing.Point(607, 0);
+            this.CloseLabel.Name = "CloseLabel";
+            this.CloseLabel.Size = new System.Drawing.Size(17, 16);
+            this.CloseLabel.TabIndex = 2;
+            this.CloseLabel.Text = "X";
+            this.CloseLabel.Click += new System.EventHandler(this.CloseLabel_Click);
             // 
             // AdvertenciaMSN
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.CloseLabel);
             this.Controls.Add(this.MessageLabel);
             this.Controls.Add(this.MessageImage);
             this.Name = "AdvertenciaMSN";

@@ -131,7 +131,7 @@ namespace BelneTra.Tests
                 Assert.Equal(16, aviso.Imagen.Width);
                 // A negative AutoClose never starts the timer; the red X hides the banner.
                 Assert.False(Campo<Timer>(aviso, "Cronos").Enabled);
-                Click(Campo<Label>(aviso, "label1"), 2, 2, MouseButtons.Left);
+                Click(Campo<Label>(aviso, "CloseLabel"), 2, 2, MouseButtons.Left);
                 Assert.False(aviso.Visible);
 
                 aviso.AutoClose = 1;
