@@ -435,9 +435,9 @@ namespace BelneTra.Controles.Etiquetas
         /// <param name="e"></param>
         private void BGWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            System.ComponentModel.BackgroundWorker LifeFileWorker = sender as System.ComponentModel.BackgroundWorker;
+            System.ComponentModel.BackgroundWorker Worker = sender as System.ComponentModel.BackgroundWorker;
             e.Result = MandaImpresiones();
-            if (LifeFileWorker.CancellationPending)
+            if (Worker.CancellationPending)
             {
                 // Say that the job was cancelled.
                 e.Cancel = true;
