@@ -453,14 +453,14 @@ namespace BelneTra.Controles.Etiquetas
             while (Pos < TotalAcciones)
             {
                 Etiqueta = Labels[PosEtiqueta];
-                int A = Etiqueta.Variables.Count;
-                int B = Etiqueta.Values.Count;
-                for (i = 0; i < A; i++)
+                int TotalVariables = Etiqueta.Variables.Count;
+                int TotalValores = Etiqueta.Values.Count;
+                for (i = 0; i < TotalVariables; i++)
                 {
                     AuxVar = LabelIntf.Variables.FindByName(Etiqueta.Variables[i]);
                     // Values are matched to variables by position. Names the template lacks are
                     // skipped, and variables beyond the value count keep their previous value.
-                    if (i < B && AuxVar != null)AuxVar.SetValue(Etiqueta.Values[i]);
+                    if (i < TotalValores && AuxVar != null)AuxVar.SetValue(Etiqueta.Values[i]);
                 }
                 // Prints one copy per call, so the loop produces the copies one at a time.
                 LabelIntf.Print("1");
@@ -516,12 +516,12 @@ namespace BelneTra.Controles.Etiquetas
             if (IndiceEtiqueta < Labels.Count)
                 Etiqueta = Labels[IndiceEtiqueta];
             else return;
-            int A = Etiqueta.Variables.Count;
-            int B = Etiqueta.Values.Count;
-            for (int i = 0; i < A; i++)
+            int TotalVariables = Etiqueta.Variables.Count;
+            int TotalValores = Etiqueta.Values.Count;
+            for (int i = 0; i < TotalVariables; i++)
             {
                 AuxVar = LabelIntf.Variables.FindByName(Etiqueta.Variables[i]);
-                if (i < B && AuxVar != null) AuxVar.SetValue(Etiqueta.Values[i]);
+                if (i < TotalValores && AuxVar != null) AuxVar.SetValue(Etiqueta.Values[i]);
             }
             if (Preview && _VerPrevisualizacion)
             {
