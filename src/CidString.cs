@@ -284,41 +284,41 @@ namespace BelneTra
         }
         #endregion
 
-        private string IndexCN_To_ExcelCN(int num)
+        private string IndexCN_To_ExcelCN(int columna)
         {
             string value = string.Empty;
-            int counter = 0;
+            int primeraLetra = 0;
 
             // 701 gives "ZY"; larger numbers return an empty string.
-            if (num > 701)
+            if (columna > 701)
             {
                 return string.Empty;
             }
 
-            if (num <= 26)
+            if (columna <= 26)
             {
-                // 0 maps to "Z", the same as 26, so multiples of 26 can recurse on num % 26.
-                if (num == 0)
+                // 0 maps to "Z", the same as 26, so multiples of 26 can recurse on columna % 26.
+                if (columna == 0)
                 {
                     value = Convert.ToChar(90).ToString();
                 }
                 else
                 {
-                    value = Convert.ToChar(64 + num).ToString();
+                    value = Convert.ToChar(64 + columna).ToString();
                 }
             }
             else
             {
-                // 27 gives counter 0, so "AA"; 52 gives counter 1 and remainder 0, so "A" + "Z" =
-                // "AZ".
-                counter = (num / 26) - 1;
-                if ((num % 26) == 0)
+                // 27 gives primeraLetra 0, so "AA"; 52 gives primeraLetra 1 and remainder 0, so
+                // "A" + "Z" = "AZ".
+                primeraLetra = (columna / 26) - 1;
+                if ((columna % 26) == 0)
                 {
-                    value = IndexCN_To_ExcelCN(counter) + IndexCN_To_ExcelCN(num % 26);
+                    value = IndexCN_To_ExcelCN(primeraLetra) + IndexCN_To_ExcelCN(columna % 26);
                 }
                 else
                 {
-                    value = Convert.ToChar(65 + counter) + IndexCN_To_ExcelCN(num % 26);
+                    value = Convert.ToChar(65 + primeraLetra) + IndexCN_To_ExcelCN(columna % 26);
                 }
             }
             return value;
