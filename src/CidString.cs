@@ -150,11 +150,10 @@ namespace BelneTra
             StringBuilder Resultado = new System.Text.StringBuilder();
 
             string[] arr;
-            List<string> var = new List<string>();
-            string S = sentencia;
+            List<string> Variables = new List<string>();
             string InSentSQL;
 
-            arr = S.Split('\n');
+            arr = sentencia.Split('\n');
             // The last line that is emitted, the empty ones at the end left out.
             int Ultima = arr.Length - 1;
             while (Ultima > 0 && arr[Ultima].Trim('\r').Length == 0)
@@ -195,15 +194,15 @@ namespace BelneTra
                                     if(OnlyVariables)
                                     {
                                         if (InSentSQL.StartsWith("@"))
-                                            if (!var.Contains(InSentSQL))
-                                                var.Add(InSentSQL);
+                                            if (!Variables.Contains(InSentSQL))
+                                                Variables.Add(InSentSQL);
                                     }
                                     else
                                     {
                                         // Duplicates are skipped, so each value gets only one
                                         // Replace line.
-                                        if (!var.Contains(InSentSQL))
-                                            var.Add(InSentSQL);
+                                        if (!Variables.Contains(InSentSQL))
+                                            Variables.Add(InSentSQL);
                                     }
                                     // This sets j to the closing quote; the loop's j++ then
                                     // resumes after it, so a closing quote never opens a new pair.
@@ -218,7 +217,7 @@ namespace BelneTra
             }
             Resultado.AppendLine();
             Resultado.AppendLine();
-            foreach (string s in var)
+            foreach (string s in Variables)
                 Resultado.AppendLine( "Sent_SQL = Sent_SQL.Replace(\"" + s + "\", \"\");");
             return Resultado.ToString();
         }
