@@ -15,8 +15,8 @@ namespace BelneTra
 
 		//We need this pinvoke code for when we are bringing SibgleApp to front.
 		private const int SW_RESTORE = 9;	//Restores a minimized window
-		[DllImport("user32.Dll")] private static extern int EnumWindows(EnumWinCallBack x, int y);	//This is used to call the callback function
-		[DllImport("User32.Dll")] private static extern void GetWindowText(int h, System.Text.StringBuilder s, int nMaxCount);	//Gets the title of the window
+		[DllImport("user32.Dll")] private static extern int EnumWindows(EnumWinCallBack lpEnumFunc, int lParam);	//This is used to call the callback function
+		[DllImport("User32.Dll")] private static extern void GetWindowText(int hWnd, System.Text.StringBuilder lpString, int nMaxCount);	//Gets the title of the window
 		[DllImport("user32.dll")]
 		private static extern bool SetForegroundWindow(IntPtr hWnd);	//Brings the window to front
 		[DllImport("user32.dll")] 
