@@ -56,7 +56,7 @@ namespace BelneTra.Entrada
 
                 // Example: a field "Total" of type Decimal with length 10 shows as "Total
                 // Decimal(10)".
-                return f.Name + " " + ((f.FieldType)).ToString() + "(" + f.Length.ToString() + ")";
+                return f.Name + " " + f.FieldType.ToString() + "(" + f.Length.ToString() + ")";
             }
         }
 
@@ -69,7 +69,7 @@ namespace BelneTra.Entrada
                 StringBuilder sb = new StringBuilder();
                 sb.Append(f.Name);
                 sb.Append(",");
-                sb.Append(((f.FieldType)).ToString());
+                sb.Append(f.FieldType.ToString());
                 sb.Append(",");
                 sb.Append(f.Length.ToString());
 
