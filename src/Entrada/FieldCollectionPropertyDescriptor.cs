@@ -54,8 +54,8 @@ namespace BelneTra.Entrada
                 // current contents at that index; an index out of range throws here.
                 Field f = collection[index];
 
-                // Example: a field "Total" of type Decimal with length 10 shows as "Total
-                // Decimal(10)".
+                // Example: a field "Total" of type Flotante with length 10 shows as "Total
+                // Flotante(10)".
                 return f.Name + " " + f.FieldType.ToString() + "(" + f.Length.ToString() + ")";
             }
         }
