@@ -102,8 +102,7 @@ namespace BelneTra.Seguridad
 			MemStream.Close();
 			CryptStream.Close();
 
-			string EncryptedData = Convert.ToBase64String(CipherTextBytes);
-			return EncryptedData;
+			return Convert.ToBase64String(CipherTextBytes);
 		}
 
 		public string Obj_Desencripta(string TextoEncriptado, string LlaveEncriptacion)
@@ -128,8 +127,7 @@ namespace BelneTra.Seguridad
 			MemStream.Close();
 			CryptStream.Close();
 
-			string PlainText = Encoding.UTF8.GetString(PlainTextBytes, 0, ByteCount);
-			return PlainText;
+			return Encoding.UTF8.GetString(PlainTextBytes, 0, ByteCount);
 		}
 
 		public string Obj_Encripta(string Texto)
@@ -407,8 +405,7 @@ namespace BelneTra.Seguridad
 			MemStream.Close();
 			CryptStream.Close();
 
-			string EncryptedData = Convert.ToBase64String(CipherTextBytes);
-			return EncryptedData;
+			return Convert.ToBase64String(CipherTextBytes);
 		}
 
 		public static string Desencripta(string TextoEncriptado, string LlaveEncriptacion)
@@ -433,8 +430,7 @@ namespace BelneTra.Seguridad
 			MemStream.Close();
 			CryptStream.Close();
 
-			string PlainText = Encoding.UTF8.GetString(PlainTextBytes, 0, ByteCount);
-			return PlainText;
+			return Encoding.UTF8.GetString(PlainTextBytes, 0, ByteCount);
 		}
 
 		public static string Encripta(string Texto)
