@@ -54,9 +54,9 @@ namespace BelneTra.Depuracion
         /// </summary>
         private void InitializeComponent()
         {
-            this.label1 = new System.Windows.Forms.Label();
+            this.Aviso = new System.Windows.Forms.Label();
             this.Texto = new System.Windows.Forms.TextBox();
-            this.labelX2 = new System.Windows.Forms.Label();
+            this.Detalles = new System.Windows.Forms.Label();
             this.KeepThrowing = new System.Windows.Forms.CheckBox();
             this.labelX1 = new System.Windows.Forms.Label();
             this.SendOnFinish = new System.Windows.Forms.Button();
@@ -65,14 +65,14 @@ namespace BelneTra.Depuracion
             ((System.ComponentModel.ISupportInitialize)(this.Imagen)).BeginInit();
             this.SuspendLayout();
             // 
-            // label1
+            // Aviso
             // 
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label1.Location = new System.Drawing.Point(101, 6);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(401, 64);
-            this.label1.TabIndex = 17;
-            this.label1.Text = "Ha ocurrido un error inesperado en el sistema, Se enviara la informacion del erro" +
+            this.Aviso.Font = new System.Drawing.Font("Microsoft Sans Serif", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.Aviso.Location = new System.Drawing.Point(101, 6);
+            this.Aviso.Name = "Aviso";
+            this.Aviso.Size = new System.Drawing.Size(401, 64);
+            this.Aviso.TabIndex = 17;
+            this.Aviso.Text = "Ha ocurrido un error inesperado en el sistema, Se enviara la informacion del erro" +
                 "r al terminar la ejecucion del sistema.";
             // 
             // Texto
@@ -85,14 +85,14 @@ namespace BelneTra.Depuracion
             this.Texto.Size = new System.Drawing.Size(487, 159);
             this.Texto.TabIndex = 16;
             // 
-            // labelX2
+            // Detalles
             // 
-            this.labelX2.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.labelX2.Location = new System.Drawing.Point(11, 73);
-            this.labelX2.Name = "labelX2";
-            this.labelX2.Size = new System.Drawing.Size(62, 23);
-            this.labelX2.TabIndex = 15;
-            this.labelX2.Text = "Detalles";
+            this.Detalles.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.Detalles.Location = new System.Drawing.Point(11, 73);
+            this.Detalles.Name = "Detalles";
+            this.Detalles.Size = new System.Drawing.Size(62, 23);
+            this.Detalles.TabIndex = 15;
+            this.Detalles.Text = "Detalles";
             // 
             // KeepThrowing
             // 
@@ -155,9 +155,9 @@ namespace BelneTra.Depuracion
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(517, 349);
             this.Controls.Add(this.Imagen);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.Aviso);
             this.Controls.Add(this.Texto);
-            this.Controls.Add(this.labelX2);
+            this.Controls.Add(this.Detalles);
             this.Controls.Add(this.KeepThrowing);
             this.Controls.Add(this.SendOnFinish);
             this.Controls.Add(this.SendNow);
@@ -173,9 +173,9 @@ namespace BelneTra.Depuracion
         }
         #endregion
 
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label Aviso;
         private System.Windows.Forms.TextBox Texto;
-        private System.Windows.Forms.Label labelX2;
+        private System.Windows.Forms.Label Detalles;
         private System.Windows.Forms.CheckBox KeepThrowing;
         private System.Windows.Forms.Button SendOnFinish;
         private System.Windows.Forms.Button SendNow;
