@@ -21,7 +21,7 @@ namespace BelneTra.Depuracion
         /// without a null check.
         /// </summary>
         LogFile AReg;
-        CapturadorDePantallas CdI;
+        CapturadorDePantallas Capturador;
         bool _detenerEnExcepcion=false;
         bool _fotoEnExcepcion = false;
         MetodoDeComunicacion _comunicacion = MetodoDeComunicacion.None;
@@ -185,9 +185,9 @@ namespace BelneTra.Depuracion
             TotalFotos++;
             try
             {
-                if (CdI == null)
-                    CdI = new CapturadorDePantallas();
-                CdI.Capturar(CapturadorDePantallas.TipoDeCaptura.PrimaryScreen,
+                if (Capturador == null)
+                    Capturador = new CapturadorDePantallas();
+                Capturador.Capturar(CapturadorDePantallas.TipoDeCaptura.PrimaryScreen,
                     String.Format("{0}Img_{1}.gif", AReg.RutaArchivo, TotalFotos.ToString()),
                     AdministradorDeFormatos.Formatos.imgGIF, 1.0f,
                     false, false);
